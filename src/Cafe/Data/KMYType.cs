@@ -85,9 +85,9 @@ namespace Garvirel.Cafe.Data
                 double carGrowth = economic.GetCarVMTGrowthFactor(baseYear, age);
                 double truckGrowth = economic.GetTrkVMTGrowthFactor(baseYear, age);
                 double milesDriven = (carMiles[age] * carGrowth + truckMiles[age] * truckGrowth) / 2d;
-                // Years past the end of the forecast reuse the last forecast price instead of
-                // indexing beyond the array.
-                int priceIndex = Math.Min(gasPrice.Length - 1, modelYear.Index + age);
+                // Forecast prices are indexed from 1975; years past the end of the forecast reuse
+                // the last forecast price instead of indexing beyond the array.
+                int priceIndex = Math.Min(gasPrice.Length - 1, modelYear.Year - 1975 + age);
                 // Age 0 is not discounted. For example, at a 3% rate, age 2 is divided by 1.03^2 =
                 // 1.0609.
                 double discountedMiles = survival * milesDriven / Math.Pow(1d + discountRate, (double)age);
