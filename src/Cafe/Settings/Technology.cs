@@ -56,7 +56,7 @@ namespace Garvirel.Cafe.Settings
         }
 
         private int _index;
-        private string _name;
+        internal string _name;
         private ClassValues[] _classes = new ClassValues[12];
         private TechnologySynergiesTable _synergies = new TechnologySynergiesTable();
 

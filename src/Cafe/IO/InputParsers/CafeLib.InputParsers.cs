@@ -213,6 +213,44 @@ namespace Garvirel.Cafe.IO.InputParsers
     }
 
     /// <summary>
+    /// Reads the worksheet with the specified name, without regard to case, into the buffer; logs
+    /// an error and returns false if the workbook has no such worksheet.
+    /// </summary>
+    protected bool ActivateRequiredWorksheet(String name)
+    {
+      foreach (String sheet in SheetNames)
+      {
+        if (Interaction.StringCompare(sheet, name, true))
+        {
+          ActivateWorksheet(sheet);
+          return true;
+        }
+      }
+      LogError("The " + name + " worksheet was not found.");
+      return false;
+    }
+
+    /// <summary>
+    /// Finds the columns whose text in the specified row equals each name, without regard to case,
+    /// and throws an InputException listing the names that are not found.
+    /// </summary>
+    /// <returns>The zero-based columns, in the order of the names.</returns>
+    protected int[] FindColumns(int row, String[] names)
+    {
+      int[] indexes = new int[names.Length];
+      for (int i = 0; i < names.Length; i++)
+      {
+        indexes[i] = -1;
+        for (int c = 0; c < Columns && indexes[i] == -1; c++)
+        {
+          if (Interaction.StringCompare(GetString(row, c), names[i], true)) { indexes[i] = c; }
+        }
+      }
+      VerifyIndexes(indexes, names);
+      return indexes;
+    }
+
+    /// <summary>
     /// Add an error to the error list. It will be reported after the file is parsed.
     /// </summary>
     /// <param name="message">The message to put in the error list.</param>
