@@ -66,6 +66,7 @@ namespace Garvirel.Cafe.Settings
         private TailpipeEmissions _tailpipeEmissions;
         private List<Scenario> _scenarios;
         private Dictionary<Type, object> _runtimeSettings = new Dictionary<Type, object>();
+        private RuntimeSettings _runtime = RuntimeSettings.DefaultSettings;
 
         /// <summary>
         /// Returns a deep copy, which modeling can change without touching these settings.
@@ -125,5 +126,8 @@ namespace Garvirel.Cafe.Settings
         public TailpipeEmissions TailpipeEmissions { get { return _tailpipeEmissions; } set { _tailpipeEmissions = value; } }
 
         public List<Scenario> Scenarios { get { return _scenarios; } set { _scenarios = value; } }
+
+        /// <summary>Gets the runtime settings that the Runtime Settings panel edits.</summary>
+        public RuntimeSettings RuntimeSettings { get { return _runtime; } }
     }
 }
