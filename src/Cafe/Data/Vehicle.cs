@@ -50,6 +50,10 @@ namespace Garvirel.Cafe.Data
         {
             /// <summary>The value an owner loses on the technology added, in dollars.</summary>
             public double LossOfValue;
+            /// <summary>The cost of the technology the model added, in dollars per vehicle.</summary>
+            public double TechCost;
+            /// <summary>Which technologies, by index, the model added.</summary>
+            public bool[] TechApplied = new bool[Utils.TechnologyIndexes.TechnologyCount];
         }
 
         #endregion

@@ -61,6 +61,8 @@ namespace Garvirel.Cafe.Settings
                 PriceShockCosts, MilitarySecurityCosts, CarCongestionCosts, TrkCongestionCosts, CarAccidentCosts, TrkAccidentCosts,
                 CarNoiseCosts, TrkNoiseCosts, CODamageCosts, VOCDamageCosts, NOXDamageCosts, PMDamageCosts, SOXDamageCosts;
             public int VMTBaseYear1;
+            /// <summary>The civil penalty, in dollars per 0.1 mpg of shortfall per vehicle.</summary>
+            public double CAFEFineRate;
             internal double[] _carVMTGrowth, _trkVMTGrowth;
             internal double[][] _scc = new double[4][];
             internal double[] _sccRate = new double[4];

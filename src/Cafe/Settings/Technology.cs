@@ -67,6 +67,15 @@ namespace Garvirel.Cafe.Settings
             for (int i = 0; i < _classes.Length; i++) { _classes[i] = new ClassValues(); }
         }
 
+        /// <summary>
+        /// Returns the technology class named as in the market data, such as "Subcompact Perf. PC" for
+        /// SubcompactPerfPC, without regard to case.
+        /// </summary>
+        public static bool TryParseClass(string name, out TechnologyClass techClass)
+        {
+            return Enum.TryParse(name.Replace(" ", "").Replace(".", ""), true, out techClass) && Enum.IsDefined(typeof(TechnologyClass), techClass);
+        }
+
         /// <summary>Gets the index of the technology in the market data's technology columns.</summary>
         public int Index { get { return _index; } }
 

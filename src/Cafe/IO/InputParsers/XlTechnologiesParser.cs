@@ -107,13 +107,11 @@ namespace Garvirel.Cafe.IO.InputParsers
             return null;
          }
          int index = this.GetInt32(row, indexColumn);
-         // A class is named as in the market data, such as "Subcompact Perf. PC" for SubcompactPerfPC.
-         string className = this.GetString(row, classColumn).Replace(" ", "").Replace(".", "");
          if (index < 0 || index >= TechnologyIndexes.TechnologyCount)
          {
             this.LogError(this.GetString(row, indexColumn) + " is not a valid technology index.");
          }
-         else if (!Enum.TryParse(className, true, out techClass) || !Enum.IsDefined(typeof(TechnologyClass), techClass))
+         else if (!Technology.TryParseClass(this.GetString(row, classColumn), out techClass))
          {
             this.LogError(this.GetString(row, classColumn) + " is not a valid technology class.");
          }

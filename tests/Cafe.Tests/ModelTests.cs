@@ -1,0 +1,97 @@
+using System;
+using System.Threading;
+using Garvirel.Cafe.Data;
+using Garvirel.Cafe.IO.InputParsers;
+using Garvirel.Cafe.Model;
+using Garvirel.Cafe.Settings;
+using Xunit;
+
+namespace Garvirel.Cafe.Tests
+{
+    /// <summary>The standard compliance model, run on the sample inputs as a session runs it.</summary>
+    public class ModelTests
+    {
+        /// <summary>The sample industry and settings, as the modeling settings dialog stores them.</summary>
+        internal static ModelingSettings LoadSamples(out Industry data)
+        {
+            data = XlParser.ParseMarketData(ParserTests.Sample("MarketData.xls"));
+            ModelingSettings settings = new ModelingSettings();
+            settings.Technologies = XlParser.ParseTechnologies(ParserTests.Sample("Technologies.xls"));
+            settings.Parameters = XlParser.ParseParameters(ParserTests.Sample("Parameters.xls"));
+            settings.TailpipeEmissions = XlParser.ParseTailpipeEmissions(ParserTests.Sample("TailpipeEmissions.xls"));
+            settings.Scenarios = XlParser.ParseScenarios(ParserTests.Sample("Scenarios.xls"));
+            return settings;
+        }
+
+        /// <summary>Starts the model and returns the states it reported, once it has ended.</summary>
+        static string Run(ICompliance model, Industry data, ModelingSettings settings, Action<ICompliance> whileRunning)
+        {
+            string states = "";
+            ManualResetEvent done = new ManualResetEvent(false);
+            model.ModelingChanged += (s, e) =>
+            {
+                states += e.State + " ";
+                if (e.State == ModelingState.Completed || e.State == ModelingState.Stopped) { Assert.False(model.Running); done.Set(); }
+            };
+            model.Start(data.Clone(), settings.Clone());
+            Assert.True(model.Running);
+            whileRunning(model);
+            Assert.True(done.WaitOne(60000));
+            return states.Trim();
+        }
+
+        [Fact]
+        public void SamplesRunToCompletion()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            ICompliance model = new ComplianceModel();
+            string completed = "";
+            model.ScenarioCompleted += (sender, e) => completed += e.Progress.Scenario.Index;
+            Assert.Equal("StartRequested Running Completed", Run(model, data, settings, m => { }));
+            Assert.Equal("01", completed);
+            Assert.Equal(new[] { 2010, 2011, 2012 }, Array.ConvertAll(model.ModelYears, y => y.Year));
+
+            Scenario baseline = model.Settings.Scenarios[0], stricter = model.Settings.Scenarios[1];
+            Industry b = model.GetData(baseline)[12], s = model.GetData(stricter)[12];
+            double bCost = 0, sCost = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                Manufacturer.CModelData bm = b.Manufacturers[i].ModelData, sm = s.Manufacturers[i].ModelData;
+                Assert.True(sm.CAFE.LightTruck >= bm.CAFE.LightTruck);
+                bCost += bm.TechCost.TotalAll;
+                sCost += sm.TechCost.TotalAll;
+            }
+            Assert.True(sCost > bCost);
+            // Beta is not willing to pay fines, so it adds technology to meet the stricter truck standard.
+            Manufacturer.CModelData beta = s.Manufacturers[1].ModelData;
+            Assert.True(beta.CAFE.LightTruck > b.Manufacturers[1].ModelData.CAFE.LightTruck);
+            Assert.True(Math.Round(beta.CAFE.LightTruck, 1) >= beta.Standard.LightTruck);
+            Assert.Equal(0, beta.Fines.LightTruck);
+
+            // A manufacturer short of its standard pays the rate per 0.1 mpg per vehicle sold.
+            Manufacturer gamma = s.Manufacturers[2];
+            Manufacturer.CModelData gm = gamma.ModelData;
+            double trucks = 0;
+            gamma.Vehicles.ForEach(v => trucks += v.RegClass == RegulatoryClass.LightTruck ? v.Description.Sales[12] : 0);
+            double shortfall = Math.Round(gm.Standard.LightTruck, 1) - Math.Round(gm.CAFE.LightTruck, 1);
+            Assert.True(shortfall > 0);
+            Assert.Equal(shortfall * 10 * 5.5 * trucks, gm.Fines.LightTruck, 3);
+
+            Assert.True(s.EffectsData.Gallons.TotalAll.Gasoline > 0);
+            Assert.True(s.Manufacturers[0].EffectsData.VMT.DomesticAuto.Gasoline > 0);
+            Assert.True(s.EffectsData.UndiscountedOwnerAndSocietalCosts.TotalSocialCosts.TotalAll != 0);
+        }
+
+        [Fact]
+        public void AbortStopsTheRun()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            ICompliance model = new ComplianceModel();
+            Assert.Equal("StartRequested Running StopRequested Stopped", Run(model, data, settings, m => m.Abort(true)));
+            Assert.True(model.Stopped);
+            Assert.Null(model.GetData(settings.Scenarios[1]));
+        }
+    }
+}
