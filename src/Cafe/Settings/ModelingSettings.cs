@@ -12,7 +12,7 @@ namespace Garvirel.Cafe.Settings
     public class InputSettings
     {
         public bool EncryptInput;
-        public string InputPassword;
+        public string InputPassword = string.Empty;
         public string MarketDataFile, TechnologiesFile, ParametersFile, TailpipeEmissionsFile, ScenariosFile;
         public DateTime MarketDataTimestamp, TechnologiesTimestamp, ParametersTimestamp, TailpipeEmissionsTimestamp, ScenariosTimestamp;
     }
@@ -30,13 +30,17 @@ namespace Garvirel.Cafe.Settings
     }
 
     /// <summary>
-    /// The forecasts that modeling uses.
+    /// The forecasts that modeling uses, and the operating modes that the operating modes panel edits.
     /// </summary>
     [Serializable]
     public class OperatingModes
     {
         public Estimates FuelPriceEstimates = Estimates.Average;
         public CO2Estimates CO2Estimates = CO2Estimates.Average;
+        public int StartYear, LastCreditTradingYear;
+        public ComplianceProgram ComplianceProgram = ComplianceProgram.CAFE;
+        public bool AllowCreditTrading, FleetAnalysis, DynamicFleetShare, DynamicScrappage;
+        public double ConsumerBenefitsScale = 1;
     }
 
     /// <summary>

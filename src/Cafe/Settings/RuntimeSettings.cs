@@ -70,7 +70,7 @@ namespace Garvirel.Cafe.Settings
         /// </summary>
         public bool CompareTo(RuntimeSettings value)
         {
-            foreach (PropertyInfo p in typeof(RuntimeSettings).GetProperties())
+            foreach (PropertyInfo p in typeof(RuntimeSettings).GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (p.CanRead && !Equals(p.GetValue(this), p.GetValue(value))) { return false; }
             }

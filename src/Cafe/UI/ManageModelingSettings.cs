@@ -230,7 +230,7 @@ namespace Garvirel.Cafe.UI
             _panels.InputPanel.SetInitialState(
                 _session.Settings.InputSettings, (EIS.Settings.EISSettings)_session.Settings.GetRuntimeSettings(typeof(EIS.Settings.EISSettings)));
             _panels.OutputPanel.SetInitialState( _session.Settings.OutputSettings );
-            _panels.RuntimeSettingsPanel.SetInitialState(_session.Settings);
+            _panels.RuntimeSettingsPanel.SetInitialState(_session.Settings.RuntimeSettings);
 
             // A panel is shown before the compliance choice is read. Visibility of the input
             // sections is then set here once, and afterwards kept in sync by the idle handler.

@@ -3,7 +3,6 @@ using Garvirel.Cafe.Settings;
 using Garvirel.Cafe.Utils;
 using Garvirel.Cafe.Data;
 using Garvirel.Cafe.Model;
-using Garvirel.Cafe.Model.Report;
 
 namespace Garvirel.Cafe.UI
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Garvirel.Cafe.Settings;
+using Garvirel.Cafe.UI;
 using Garvirel.Cafe.Utils;
 
 namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
@@ -426,7 +428,7 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
 				default:             ux_fuelPriceAverage.Checked = true; break;
 			}
 
-			switch (operatingModes.CO2Estimates)
+			switch ((Estimates)operatingModes.CO2Estimates)
 			{
 				case Estimates.Low:      ux_co2PriceLow.Checked = true; break;
 				case Estimates.High:     ux_co2PriceHigh.Checked = true; break;
@@ -460,7 +462,7 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
 				// An unchecked box saves 1 whatever the text says; checked, "75" saves 0.75.
 				this._operatingModes.ConsumerBenefitsScale = !ux_scaleConsumerBenefits.Checked ? 1 : Utils.Interaction.GetDouble(ux_consumerBenefitsScale.Text, 0d) / 100;
 				this._operatingModes.FuelPriceEstimates = ux_fuelPriceLow.Checked ? Estimates.Low : ux_fuelPriceHigh.Checked ? Estimates.High : Estimates.Average;
-				this._operatingModes.CO2Estimates = ux_co2PriceLow.Checked ? Estimates.Low : ux_co2PriceHigh.Checked ? Estimates.High : ux_co2PriceVeryHigh.Checked ? Estimates.VeryHigh : Estimates.Average;
+				this._operatingModes.CO2Estimates = (CO2Estimates)(ux_co2PriceLow.Checked ? Estimates.Low : ux_co2PriceHigh.Checked ? Estimates.High : ux_co2PriceVeryHigh.Checked ? Estimates.VeryHigh : Estimates.Average);
 				base.SaveChanges();
 			}
 		}

@@ -2,13 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Garvirel.Cafe.DfsSrModels;
-using Garvirel.Cafe.EspressoUI.MainEspressoWindow;
-using Garvirel.Cafe.EspressoUI.Utils;
-using Garvirel.Cafe.ModelSettings;
+using Garvirel.Cafe.Settings;
 using Garvirel.Cafe.Utils;
 
-namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
+namespace Garvirel.Cafe.UI.Panels
 {
     public class RuntimeSettingsPanel : CafeUserControl
     {
@@ -1458,7 +1455,7 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
             // that case the limits are left as they were.
             if (nu1 != null && nu1.ValueValid)
             {
-                int minYear = NumHelper.GetInt32(ux_analysisStartYear.Text);
+                int minYear = Interaction.GetInt32(ux_analysisStartYear.Text);
                 nu4.MinValue = minYear;
                 nu2.MinValue = minYear;
                 nu3.MinValue = minYear;
@@ -1467,7 +1464,7 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
                 RefreshRegisteredTextControl(ux_analysisEndYear);
                 if (nu4.ValueValid)
                 {
-                    int maxYear = NumHelper.GetInt32(ux_analysisEndYear.Text);
+                    int maxYear = Interaction.GetInt32(ux_analysisEndYear.Text);
                     nu2.MaxValue = maxYear;
                     nu3.MaxValue = maxYear;
                 }
@@ -1576,10 +1573,10 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
         private void ToRuntimeSettings(RuntimeSettings runtimeSettings)
         {
             runtimeSettings.ComplianceProgram = SelectedComplianceProgram;
-            runtimeSettings.AnalysisStartYear = NumHelper.GetInt32(ux_analysisStartYear.Text);
-            runtimeSettings.TechStartYear = NumHelper.GetInt32(ux_techStartYear.Text);
-            runtimeSettings.AlternativeStartYear = NumHelper.GetInt32(ux_alternativeStartYear.Text);
-            runtimeSettings.AnalysisEndYear = NumHelper.GetInt32(ux_analysisEndYear.Text);
+            runtimeSettings.AnalysisStartYear = Interaction.GetInt32(ux_analysisStartYear.Text);
+            runtimeSettings.TechStartYear = Interaction.GetInt32(ux_techStartYear.Text);
+            runtimeSettings.AlternativeStartYear = Interaction.GetInt32(ux_alternativeStartYear.Text);
+            runtimeSettings.AnalysisEndYear = Interaction.GetInt32(ux_analysisEndYear.Text);
             runtimeSettings.AllowCreditTrading = ux_allowCreditTrading.Checked;
             runtimeSettings.CapOffCycleCosts = ux_capOffCycleCosts.Checked;
             runtimeSettings.UseInnovativeTechForLaborAnalysis = ux_innovativeTechAnalysis.Checked;
@@ -1588,21 +1585,21 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
             runtimeSettings.DynamicEconomicModeling = ux_enableDynamicEconomicModeling.Checked;
             runtimeSettings.SalesEstimator = SelectedSalesEstimator;
             runtimeSettings.ReferenceSalesEstimator = SelectedReferenceSalesEstimator;
-            runtimeSettings.PriceElasticitySalesEstimatorMultiplier = NumHelper.GetDouble(ux_demSalesEstimatorPriceElasticityMultiplier.Text);
+            runtimeSettings.PriceElasticitySalesEstimatorMultiplier = Interaction.GetDouble(ux_demSalesEstimatorPriceElasticityMultiplier.Text);
             runtimeSettings.DfsModel = SelectedDfsModel;
             runtimeSettings.ReferenceDfsModel = SelectedReferenceDfsModel;
-            runtimeSettings.PriceElasticityDfsModelCoefficient = NumHelper.GetDouble(ux_demDfsModelPriceCoefficient.Text);
+            runtimeSettings.PriceElasticityDfsModelCoefficient = Interaction.GetDouble(ux_demDfsModelPriceCoefficient.Text);
             // Has no control on this panel and is always written with this value.
             runtimeSettings.DfsSrAggregationMode = AggregationMode.ByBaselineRegClass;
-            runtimeSettings.DfsSrIterations = NumHelper.GetInt32(ux_demIterations.Text);
+            runtimeSettings.DfsSrIterations = Interaction.GetInt32(ux_demIterations.Text);
             runtimeSettings.DisableDynamicVmtModel = ux_demDisableDynamicVmtModel.Checked;
 
-            runtimeSettings.AssumedPaybackMiles = NumHelper.GetDouble(ux_assumedPaybackMiles.Text);
+            runtimeSettings.AssumedPaybackMiles = Interaction.GetDouble(ux_assumedPaybackMiles.Text);
             runtimeSettings.FatalityRateEstimates = SelectedFatalityRateEstimates;
             runtimeSettings.ConsumerBenefitsScale = SelectedConsumerBenefitsScale;
             runtimeSettings.CalcImplicitOpportunityCost = ux_calcImplicitOpportunityCost.Checked;
             runtimeSettings.CalcCommercialOpportunityCost = ux_calcCommercialOpportunityCost.Checked;
-            runtimeSettings.CommercialShareLD = NumHelper.GetDouble(ux_commercialShareLD.Text);
+            runtimeSettings.CommercialShareLD = Interaction.GetDouble(ux_commercialShareLD.Text);
             runtimeSettings.UseDomesticOnlyUpstream = ux_useDomesticOnlyUpstream.Checked;
         }
 
@@ -1643,7 +1640,7 @@ namespace Garvirel.Cafe.EspressoUI.LegacyControls.Panels
         {
             // Stored as a fraction, shown as a percent. When the box is unchecked, 1 is returned
             // whatever the text says; "75" with the box checked gives 0.75.
-            get => ux_scaleConsumerBenefits.Checked ? NumHelper.GetDouble(ux_consumerBenefitsScale.Text) / 100 : 1d;
+            get => ux_scaleConsumerBenefits.Checked ? Interaction.GetDouble(ux_consumerBenefitsScale.Text) / 100 : 1d;
             set
             {
                 // The box is checked only when the value is not exactly 1. For example, 0.75 shows
