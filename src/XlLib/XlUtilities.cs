@@ -24,10 +24,11 @@ namespace Garvirel.XlLib
 
         #region XlUtilities_Constructors
         /// <summary>
-        /// Opens the existing workbook at the specified path, which has no password.
+        /// Opens the existing workbook at the specified path, which has no password, or starts a new
+        /// .xls workbook that Close(true) saves there.
         /// </summary>
         /// <param name="path">The full path to the workbook.</param>
-        /// <param name="openExisting">true to open the existing workbook at path.</param>
+        /// <param name="openExisting">true to open the existing workbook at path, false for a new one.</param>
         public XlUtilities(string path, bool openExisting) : this(path, openExisting, null) {}
 
         /// <summary>
@@ -39,6 +40,11 @@ namespace Garvirel.XlLib
         public XlUtilities(string path, bool openExisting, string password)
         {
             _path = path;
+            if (!openExisting)
+            {
+                _workbook = new HSSFWorkbook();
+                return;
+            }
             using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 // An empty password means none; a wrong one makes the .xls reader throw.
@@ -134,6 +140,58 @@ namespace Garvirel.XlLib
                     _workbook.Write(fs);
             }
             _workbook = null;
+        }
+
+        /// <summary>
+        /// Copies a worksheet of another workbook, with its values and formats, into this one.
+        /// </summary>
+        /// <param name="source">The workbook that holds the worksheet, an .xls workbook.</param>
+        /// <param name="sheetName">The name of the worksheet to copy.</param>
+        /// <param name="newName">The name of the copy, at most 31 characters.</param>
+        public void CopyWorksheet(XlUtilities source, string sheetName, string newName)
+        {
+            ((HSSFSheet)source.GetSheet(sheetName)).CopyTo((HSSFWorkbook)_workbook, newName, true, true);
+        }
+
+        /// <summary>
+        /// Writes the values of a zero-based array to a worksheet from A1: numbers, text and booleans;
+        /// null entries leave their cells as they are.
+        /// </summary>
+        /// <param name="sheetName">The name of the worksheet.</param>
+        /// <param name="data">The values; data[0, 0] goes to A1.</param>
+        public void SetData(string sheetName, object[,] data)
+        {
+            ISheet sheet = GetSheet(sheetName);
+            for (int r = 0; r < data.GetLength(0); r++)
+            {
+                for (int c = 0; c < data.GetLength(1); c++)
+                {
+                    object value = data[r, c];
+                    if (value == null)
+                        continue;
+                    IRow row = sheet.GetRow(r) ?? sheet.CreateRow(r);
+                    ICell cell = row.GetCell(c) ?? row.CreateCell(c);
+                    if (value is string)
+                        cell.SetCellValue((string)value);
+                    else if (value is bool)
+                        cell.SetCellValue((bool)value);
+                    else
+                        cell.SetCellValue(Convert.ToDouble(value));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sizes the columns of a worksheet, or of a range of it, to fit their contents.
+        /// </summary>
+        /// <param name="sheetName">The name of the worksheet.</param>
+        /// <param name="range">The columns to size, or <see cref="XlRange.Empty" /> for all used ones.</param>
+        public void AutoFitColumns(string sheetName, XlRange range)
+        {
+            ISheet sheet = GetSheet(sheetName);
+            int first = range.First.IsValid ? range.First.Column : 1, last = range.Last.IsValid ? range.Last.Column : GetUsedRange(sheet).GetUpperBound(1);
+            for (int c = first; c <= last; c++)
+                sheet.AutoSizeColumn(c - 1);
         }
 
         private ISheet GetSheet(string sheetName)

@@ -1,9 +1,11 @@
 using System;
+using System.IO;
 using System.Threading;
 using Garvirel.Cafe.Data;
 using Garvirel.Cafe.IO.InputParsers;
 using Garvirel.Cafe.Model;
 using Garvirel.Cafe.Settings;
+using Garvirel.XlLib;
 using Xunit;
 
 namespace Garvirel.Cafe.Tests
@@ -20,6 +22,7 @@ namespace Garvirel.Cafe.Tests
             settings.Parameters = XlParser.ParseParameters(ParserTests.Sample("Parameters.xls"));
             settings.TailpipeEmissions = XlParser.ParseTailpipeEmissions(ParserTests.Sample("TailpipeEmissions.xls"));
             settings.Scenarios = XlParser.ParseScenarios(ParserTests.Sample("Scenarios.xls"));
+            settings.OutputSettings.OutputPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             return settings;
         }
 
@@ -81,6 +84,7 @@ namespace Garvirel.Cafe.Tests
             Assert.True(s.EffectsData.Gallons.TotalAll.Gasoline > 0);
             Assert.True(s.Manufacturers[0].EffectsData.VMT.DomesticAuto.Gasoline > 0);
             Assert.True(s.EffectsData.UndiscountedOwnerAndSocietalCosts.TotalSocialCosts.TotalAll != 0);
+            Directory.Delete(settings.OutputSettings.OutputPath, true);
         }
 
         [Fact]
@@ -92,6 +96,43 @@ namespace Garvirel.Cafe.Tests
             Assert.Equal("StartRequested Running StopRequested Stopped", Run(model, data, settings, m => m.Abort(true)));
             Assert.True(model.Stopped);
             Assert.Null(model.GetData(settings.Scenarios[1]));
+            // No workbook, whole or partial, is left behind.
+            string reports = Path.Combine(settings.OutputSettings.OutputPath, "reports");
+            Assert.Empty(Directory.Exists(reports) ? Directory.GetFiles(reports) : new string[0]);
+        }
+
+        [Fact]
+        public void ReportsHoldTheResults()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            settings.OutputSettings.GenerateVehicleDetailsReport = false;
+            ICompliance model = new ComplianceModel();
+            Assert.Equal("StartRequested Running Completed", Run(model, data, settings, m => { }));
+            string reports = Path.Combine(settings.OutputSettings.OutputPath, "reports");
+            try
+            {
+                Assert.False(File.Exists(Path.Combine(reports, "Vehicle_Details_Report_Sn0.xls")));
+                Assert.Equal(2 * (1 + 1 + 1 + 1 + 16 + 3), Directory.GetFiles(reports, "*.xls").Length);
+
+                // Gamma's light trucks in 2012 under the stricter scenario: CAFE and fines.
+                Manufacturer.CModelData gm = model.GetData(model.Settings.Scenarios[1])[12].Manufacturers[2].ModelData;
+                XlUtilities xl = new XlUtilities(Path.Combine(reports, "Mfr_Gamma Trucks_Compliance_Summary_Sn1.xls"), true);
+                object[,] sheet = xl.GetData("Scenario 1, Model Year 2012");
+                int row = 4;
+                while (!Equals(sheet[row, 2], "LightTruck")) { row++; }
+                Assert.Equal(gm.CAFE.LightTruck, (double)sheet[row, 6], 6);
+                Assert.Equal(gm.Fines.LightTruck, (double)sheet[row, 8], 6);
+                xl.Close();
+
+                EffectsData effects = model.GetData(model.Settings.Scenarios[0])[11].EffectsData;
+                xl = new XlUtilities(Path.Combine(reports, "Industry_Effects_Details_Sn0.xls"), true);
+                sheet = xl.GetData("Scenario 0, Model Year 2011");
+                Assert.Equal("Gasoline: Gallons", sheet[8, 1]);
+                Assert.Equal(effects.Gallons.LightTruck.Gasoline, (double)sheet[8, 4], 6);
+                xl.Close();
+            }
+            finally { Directory.Delete(settings.OutputSettings.OutputPath, true); }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using Garvirel.Cafe.Data;
+using Garvirel.Cafe.IO.Reporting;
 using Garvirel.Cafe.Settings;
 using Garvirel.Cafe.Utils;
 
@@ -60,6 +61,8 @@ namespace Garvirel.Cafe.Model
       ModelYear[] _modelYears;
       Dictionary<int, Industry[]> _results = new Dictionary<int, Industry[]>();
       ModelingProgress _progress;
+      [NonSerialized]
+      XlReportGenerator _reports;
       volatile ModelingState _state = ModelingState.Unstarted;
       readonly object _lock = new object();
 
@@ -84,10 +87,28 @@ namespace Garvirel.Cafe.Model
          _results = new Dictionary<int, Industry[]>();
          _progress = new ModelingProgress();
          _watch = new Stopwatch();
+         // The report generator of an earlier run of this instance stops listening, so each
+         // scenario is reported once, by this run's generator.
+         if (ScenarioCompleted != null)
+         {
+            foreach (Delegate d in ScenarioCompleted.GetInvocationList())
+            {
+               if (d.Target is XlReportGenerator) { ScenarioCompleted -= (ModelingProgressEventHandler)d; }
+            }
+         }
+         _reports = (data == null || settings == null) ? null : CreateReportGenerator();
          SetState(ModelingState.StartRequested);
          SetState(ModelingState.Running);
          _thread = new Thread(Run) { IsBackground = true, Name = "ComplianceModel" };
          _thread.Start();
+      }
+
+      /// <summary>
+      /// Returns the report generator that writes each scenario's workbooks as it completes.
+      /// </summary>
+      protected virtual XlReportGenerator CreateReportGenerator()
+      {
+         return new XlReportGenerator(this);
       }
 
       public void Abort(bool abortWhenReady)

@@ -160,14 +160,14 @@ namespace Garvirel.Cafe.IO.Reporting
         /// Only AnnualVMT is handled. Any other parameter returns null, which makes compute and
         /// write do nothing.
         /// </summary>
-        private RCDouble[] GetParameterValues(EffectsData data)
+        protected virtual RCDouble[] GetParameterValues(EffectsData data)
         {
             if (_effParam == EffectsParameter.AnnualVMT)
                 return data.AnnualVMT;
             return null;
         }
 
-        private string GetParameterTitle()
+        protected virtual string GetParameterTitle()
         {
             return GetPreferredReportTitle(_effParam);
         }

@@ -1,5 +1,4 @@
 using System;
-using Excel = Microsoft.Office.Interop.Excel;
 using Garvirel.Cafe.Data;
 using EffectsData = Garvirel.Cafe.Data.EffectsData;
 
