@@ -111,6 +111,13 @@ namespace Garvirel.Cafe.Model
          return new XlReportGenerator(this);
       }
 
+      /// <summary>
+      /// Called when every model year of a scenario is modeled, before ScenarioCompleted is raised.
+      /// </summary>
+      protected virtual void OnScenarioModeled(Scenario scen)
+      {
+      }
+
       public void Abort(bool abortWhenReady)
       {
          lock (_lock)
@@ -191,6 +198,7 @@ namespace Garvirel.Cafe.Model
                   final = ModelingState.Stopped;
                   break;
                }
+               OnScenarioModeled(scen);
                if (ScenarioCompleted != null)
                {
                   ScenarioCompleted(this, new ModelingProgressEventArgs(new ModelingProgress { Scenario = scen }));

@@ -203,7 +203,7 @@ namespace Garvirel.Cafe.UI
 		/// <summary>Gets the compliance models a session can run.</summary>
 		public static ICompliance[] ComplianceTypes
 		{
-			get { return new ICompliance[] { new ComplianceModel() }; }
+			get { return new ICompliance[] { new ComplianceModel(), new EIS.Model.EISModel() }; }
 		}
 
 		#endregion

@@ -11,6 +11,7 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
     {
         private const int MinYear = 1975;
         private const int MaxYear = 2060;
+        private string _reportName = "Fleet";
 
         #region XlEISFleet_Public
         public XlEISFleet(string path,
@@ -19,6 +20,23 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
             : base(path, outputSettings, templateFile, "eis_fleet")
         {
 
+        }
+
+        /// <summary>
+        /// For the reports laid out as the fleet's: a grid of model years by calendar years.
+        /// </summary>
+        protected XlEISFleet(string path, OutputSettings outputSettings, XlUtilities templateFile, string templateSheetName, string reportName)
+            : base(path, outputSettings, templateFile, templateSheetName)
+        {
+            _reportName = reportName;
+        }
+
+        /// <summary>
+        /// Returns the grid written, by model year and calendar year.
+        /// </summary>
+        protected virtual double[,] GetGrid(EISAnalysisData eisData)
+        {
+            return eisData.Fleet;
         }
 
         /// <summary>
@@ -47,7 +65,7 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
             // "NoCAFE".
             string wsName = scen == null? "NoCAFE" : "Sn" + scen.Index;
             OpenBuffer(wsName);
-            _buffer[0, 0] = carOrTrk + " Fleet (" + (scen == null ? "Without CAFE Program" : "Scenario " + scen.Index) + ")";
+            _buffer[0, 0] = carOrTrk + " " + _reportName + " (" + (scen == null ? "Without CAFE Program" : "Scenario " + scen.Index) + ")";
             WriteData(scen, eisData);
             CloseBuffer();
         }
@@ -59,7 +77,7 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
             // size.
             for (int mY = XlEISFleet.MinYear; mY <= XlEISFleet.MaxYear; mY++)
                 for (int cY = XlEISFleet.MinYear; cY <= XlEISFleet.MaxYear; cY++)
-                     _buffer[4 + mY - MinYear,1 + cY - MinYear]= eisData.Fleet[mY-MinYear,cY-MinYear];
+                     _buffer[4 + mY - MinYear,1 + cY - MinYear]= GetGrid(eisData)[mY-MinYear,cY-MinYear];
         }
         #endregion
 
