@@ -113,9 +113,23 @@ namespace Garvirel.Cafe.UI
 		{
 			Session session = new Session(this);
 			session.RefreshInterval = 1000;
-			session.MdiParent = this;
-			session.Show();
+			ShowSession(session);
 			return session;
+		}
+
+		/// <summary>
+		/// Shows a session window; when it closes, the status bar and commands follow the window
+		/// that is then active.
+		/// </summary>
+		private void ShowSession(Session session)
+		{
+			session.MdiParent = this;
+			session.FormClosed += (s, e) => BeginInvoke(new MethodInvoker(() =>
+			{
+				ux_status.Text = ActiveSession == null ? "Ready" : ActiveSession.Status;
+				RefreshSession();
+			}));
+			session.Show();
 		}
 
 		/// <summary>
@@ -130,9 +144,7 @@ namespace Garvirel.Cafe.UI
 					return;
 				try
 				{
-					Session session = new Session(this, dlg.FileName);
-					session.MdiParent = this;
-					session.Show();
+					ShowSession(new Session(this, dlg.FileName));
 				}
 				catch (Exception ex)
 				{
