@@ -73,8 +73,8 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
         private void WriteData(Scenario scen, EISAnalysisData eisData) 
         {
             // Writes an 86-by-86 grid covering 1975 to 2060, with model years in rows from row 4
-            // and calendar years in columns from column 1. eisData.Fleet must be at least this
-            // size.
+            // and calendar years in columns from column 1. The grid (the fleet's, or a derived
+            // report's) must be at least this size.
             for (int mY = XlEISFleet.MinYear; mY <= XlEISFleet.MaxYear; mY++)
                 for (int cY = XlEISFleet.MinYear; cY <= XlEISFleet.MaxYear; cY++)
                      _buffer[4 + mY - MinYear,1 + cY - MinYear]= GetGrid(eisData)[mY-MinYear,cY-MinYear];
