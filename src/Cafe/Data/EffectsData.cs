@@ -18,18 +18,20 @@ namespace Garvirel.Cafe.Data
         [Serializable]
         public sealed class FuelValueByRc
         {
-            public FuelValue DomesticAuto;
-            public FuelValue ImportedAuto;
-            public FuelValue LightTruck;
-            public FuelValue Unregulated;
+            // Indexed by regulatory class.
+            private FuelValue[] _values = new FuelValue[4];
+
+            public FuelValue DomesticAuto { get { return _values[1]; } }
+            public FuelValue ImportedAuto { get { return _values[2]; } }
+            public FuelValue LightTruck { get { return _values[3]; } }
+            public FuelValue Unregulated { get { return _values[0]; } }
 
             private static FuelValueByRc Combine(FuelValueByRc a, FuelValueByRc b, int sign)
             {
                 FuelValueByRc r = new FuelValueByRc();
                 for (int i = 0; i < 4; i++)
                 {
-                    RegulatoryClass rc = (RegulatoryClass)i;
-                    r[rc] = (sign > 0) ? a[rc] + b[rc] : a[rc] - b[rc];
+                    r._values[i] = (sign > 0) ? a._values[i] + b._values[i] : a._values[i] - b._values[i];
                 }
                 return r;
             }
@@ -43,7 +45,7 @@ namespace Garvirel.Cafe.Data
                 FuelValueByRc r = new FuelValueByRc();
                 for (int i = 0; i < 4; i++)
                 {
-                    foreach (FuelType fuel in Enum.GetValues(typeof(FuelType))) { r[(RegulatoryClass)i, fuel] = a[(RegulatoryClass)i, fuel] / divisor; }
+                    foreach (FuelType fuel in Enum.GetValues(typeof(FuelType))) { r._values[i][fuel] = a._values[i][fuel] / divisor; }
                 }
                 return r;
             }
@@ -53,43 +55,19 @@ namespace Garvirel.Cafe.Data
             /// </summary>
             public void Add(RegulatoryClass regClass, FuelValue value)
             {
-                this[regClass] = this[regClass] + value;
-            }
-
-            public FuelValue this[RegulatoryClass regClass]
-            {
-                get
-                {
-                    switch (regClass)
-                    {
-                        case RegulatoryClass.DomesticAuto: return DomesticAuto;
-                        case RegulatoryClass.ImportedAuto: return ImportedAuto;
-                        case RegulatoryClass.LightTruck: return LightTruck;
-                        default: return Unregulated;
-                    }
-                }
-                set
-                {
-                    switch (regClass)
-                    {
-                        case RegulatoryClass.DomesticAuto: DomesticAuto = value; break;
-                        case RegulatoryClass.ImportedAuto: ImportedAuto = value; break;
-                        case RegulatoryClass.LightTruck: LightTruck = value; break;
-                        default: Unregulated = value; break;
-                    }
-                }
+                _values[(int)regClass] = _values[(int)regClass] + value;
             }
 
             public double this[RegulatoryClass regClass, FuelType fuelType]
             {
-                get { return this[regClass][fuelType]; }
-                set { FuelValue v = this[regClass]; v[fuelType] = value; this[regClass] = v; }
+                get { return _values[(int)regClass][fuelType]; }
+                set { _values[(int)regClass][fuelType] = value; }
             }
 
             /// <summary>
             /// Gets the sum over all regulatory classes, for each fuel.
             /// </summary>
-            public FuelValue TotalAll { get { return DomesticAuto + ImportedAuto + LightTruck + Unregulated; } }
+            public FuelValue TotalAll { get { return _values[0] + _values[1] + _values[2] + _values[3]; } }
         }
 
         /// <summary>
@@ -98,18 +76,20 @@ namespace Garvirel.Cafe.Data
         [Serializable]
         public sealed class SafetyValueByRc
         {
-            public SFTDouble DomesticAuto;
-            public SFTDouble ImportedAuto;
-            public SFTDouble LightTruck;
-            public SFTDouble Unregulated;
+            // Indexed by regulatory class.
+            private SFTDouble[] _values = new SFTDouble[4];
+
+            public SFTDouble DomesticAuto { get { return _values[1]; } }
+            public SFTDouble ImportedAuto { get { return _values[2]; } }
+            public SFTDouble LightTruck { get { return _values[3]; } }
+            public SFTDouble Unregulated { get { return _values[0]; } }
 
             private static SafetyValueByRc Combine(SafetyValueByRc a, SafetyValueByRc b, int sign)
             {
                 SafetyValueByRc r = new SafetyValueByRc();
                 for (int i = 0; i < 4; i++)
                 {
-                    RegulatoryClass rc = (RegulatoryClass)i;
-                    r.Set(rc, (sign > 0) ? a[rc] + b[rc] : a[rc] - b[rc]);
+                    r._values[i] = (sign > 0) ? a._values[i] + b._values[i] : a._values[i] - b._values[i];
                 }
                 return r;
             }
@@ -118,35 +98,12 @@ namespace Garvirel.Cafe.Data
 
             public static SafetyValueByRc operator -(SafetyValueByRc a, SafetyValueByRc b) { return Combine(a, b, -1); }
 
-            private void Set(RegulatoryClass regClass, SFTDouble value)
-            {
-                switch (regClass)
-                {
-                    case RegulatoryClass.DomesticAuto: DomesticAuto = value; break;
-                    case RegulatoryClass.ImportedAuto: ImportedAuto = value; break;
-                    case RegulatoryClass.LightTruck: LightTruck = value; break;
-                    default: Unregulated = value; break;
-                }
-            }
-
-            public SFTDouble this[RegulatoryClass regClass]
-            {
-                get
-                {
-                    switch (regClass)
-                    {
-                        case RegulatoryClass.DomesticAuto: return DomesticAuto;
-                        case RegulatoryClass.ImportedAuto: return ImportedAuto;
-                        case RegulatoryClass.LightTruck: return LightTruck;
-                        default: return Unregulated;
-                    }
-                }
-            }
+            public SFTDouble this[RegulatoryClass regClass] { get { return _values[(int)regClass]; } }
 
             public double this[RegulatoryClass regClass, SafetyClass safetyClass]
             {
-                get { return this[regClass][safetyClass]; }
-                set { SFTDouble v = this[regClass]; v[safetyClass] = value; Set(regClass, v); }
+                get { return _values[(int)regClass][safetyClass]; }
+                set { _values[(int)regClass][safetyClass] = value; }
             }
         }
 
