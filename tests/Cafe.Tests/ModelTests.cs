@@ -102,6 +102,57 @@ namespace Garvirel.Cafe.Tests
         }
 
         [Fact]
+        public void StopDuringTheLastReportsEndsStopped()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            ICompliance model = new ComplianceModel();
+            Assert.Equal("StartRequested Running StopRequested Stopped", Run(model, data, settings, m =>
+            {
+                while (m.Running && !(m.Progress.ProgressString == "Writing the reports of scenario 1 ..." &&
+                   ((string)m.Progress.AdditionalInfo).StartsWith("Writing model year"))) { Thread.Sleep(1); }
+                m.Abort(true);
+            }));
+            string reports = Path.Combine(settings.OutputSettings.OutputPath, "reports");
+            Assert.Empty(Directory.GetFiles(reports, "*_Sn1.xls"));
+            Assert.NotEmpty(Directory.GetFiles(reports, "*_Sn0.xls"));
+            Directory.Delete(settings.OutputSettings.OutputPath, true);
+        }
+
+        [Fact]
+        public void FailingRunPromptsTheReasonAndStops()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            settings.OutputSettings.OutputPath = Path.GetTempFileName();   // a file, not a folder
+            ICompliance model = new ComplianceModel();
+            string reason = null;
+            model.Prompt += (s, e) => reason = e.Message;
+            Assert.Equal("StartRequested Running Stopped", Run(model, data, settings, m => { }));
+            Assert.Contains(settings.OutputSettings.OutputPath, reason);
+            File.Delete(settings.OutputSettings.OutputPath);
+
+            model.Start(null, new ModelingSettings());
+            while (model.Running) { Thread.Sleep(1); }
+            Assert.Contains("inputs are missing", reason);
+        }
+
+        [Fact]
+        public void AnalysisYearsInsideTheDataAreReported()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            settings.RuntimeSettings.AnalysisEndYear = 2011;
+            ICompliance model = new ComplianceModel();
+            Assert.Equal("StartRequested Running Completed", Run(model, data, settings, m => { }));
+            string reports = Path.Combine(settings.OutputSettings.OutputPath, "reports");
+            XlUtilities xl = new XlUtilities(Path.Combine(reports, "Technology_Utilization_Summary_Sn0.xls"), true);
+            Assert.Equal(new[] { "Scenario 0" }, xl.GetWorksheetNames());
+            xl.Close();
+            Directory.Delete(settings.OutputSettings.OutputPath, true);
+        }
+
+        [Fact]
         public void ReportsHoldTheResults()
         {
             Industry data;

@@ -43,6 +43,15 @@ namespace Garvirel.Cafe.Data
         }
 
         /// <summary>
+        /// Narrows the model years to those within the given years, as a run analyzes them.
+        /// </summary>
+        public void LimitYears(int minYear, int maxYear)
+        {
+            _minYear = new ModelYear(Math.Max(_minYear.Year, minYear));
+            _maxYear = new ModelYear(Math.Min(_maxYear.Year, maxYear));
+        }
+
+        /// <summary>
         /// Returns a deep copy, which modeling can change without touching this industry.
         /// </summary>
         public Industry Clone()

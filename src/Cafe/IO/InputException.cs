@@ -16,7 +16,7 @@ namespace Garvirel.Cafe.IO
     /// <param name="path">The full path to the input workbook.</param>
     /// <param name="message">The description of what is missing or invalid.</param>
     public InputException(string path, string message)
-      : base("Error reading input file: " + path + message)
+      : base("Error reading input file: " + path + (message.StartsWith("\n") ? "" : "\n") + message)
     {
       _path = path;
     }

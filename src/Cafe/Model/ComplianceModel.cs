@@ -26,11 +26,22 @@ namespace Garvirel.Cafe.Model
       [Serializable]
       class ModelingProgress : IModelingProgress
       {
-         public string ProgressString { get; set; }
+         [NonSerialized]
+         public XlReportGenerator Reports;
+         string _progressString;
+
+         /// <summary>While the scenario's workbooks are written, says so.</summary>
+         public string ProgressString
+         {
+            get { return Reports != null && Reports.Reporting ? "Writing the reports of scenario " + Scenario.Index + " ..." : _progressString; }
+            set { _progressString = value; }
+         }
          public Scenario Scenario { get; set; }
          public ModelYear ModelYear { get; set; }
          public Manufacturer Manufacturer { get; set; }
-         public object AdditionalInfo { get; set; }
+
+         /// <summary>The report generator's progress.</summary>
+         public object AdditionalInfo { get { return Reports == null ? null : Reports.ReportingProgress; } }
       }
 
       /// <summary>A technology that can be added to a vehicle, with what it costs and gives.</summary>
@@ -61,8 +72,6 @@ namespace Garvirel.Cafe.Model
       ModelYear[] _modelYears;
       Dictionary<int, Industry[]> _results = new Dictionary<int, Industry[]>();
       ModelingProgress _progress;
-      [NonSerialized]
-      XlReportGenerator _reports;
       volatile ModelingState _state = ModelingState.Unstarted;
       readonly object _lock = new object();
 
@@ -96,7 +105,11 @@ namespace Garvirel.Cafe.Model
                if (d.Target is XlReportGenerator) { ScenarioCompleted -= (ModelingProgressEventHandler)d; }
             }
          }
-         _reports = (data == null || settings == null) ? null : CreateReportGenerator();
+         if (data != null && settings != null)
+         {
+            data.LimitYears(settings.RuntimeSettings.AnalysisStartYear, settings.RuntimeSettings.AnalysisEndYear);
+            _progress.Reports = CreateReportGenerator();
+         }
          SetState(ModelingState.StartRequested);
          SetState(ModelingState.Running);
          _thread = new Thread(Run) { IsBackground = true, Name = "ComplianceModel" };
@@ -120,15 +133,16 @@ namespace Garvirel.Cafe.Model
 
       public void Abort(bool abortWhenReady)
       {
+         // Under the lock, so the run cannot end between the check and the event, and the stop
+         // cannot follow the run's terminal state.
          lock (_lock)
          {
             if (!Running)
             {
                return;
             }
-            _state = ModelingState.StopRequested;
+            SetState(ModelingState.StopRequested);
          }
-         SetState(ModelingState.StopRequested);
          if (!abortWhenReady && _thread != null)
          {
             _thread.Abort();
@@ -150,6 +164,11 @@ namespace Garvirel.Cafe.Model
       void SetState(ModelingState state)
       {
          _state = state;
+         OnModelingChanged(state);
+      }
+
+      void OnModelingChanged(ModelingState state)
+      {
          if (ModelingChanged != null)
          {
             ModelingChanged(this, new ModelingEventArgs(state));
@@ -163,14 +182,20 @@ namespace Garvirel.Cafe.Model
       void Run()
       {
          ModelingState final = ModelingState.Completed;
+         // The terminal state is set in the finally block, where a thread abort cannot land.
          try
          {
             _watch.Start();
+            if (_data == null || _settings == null || _settings.Technologies == null || _settings.Parameters == null ||
+               _settings.TailpipeEmissions == null || _settings.Scenarios == null)
+            {
+               throw new InvalidOperationException("The inputs are missing: enter each input workbook under Input Settings.");
+            }
             RuntimeSettings rs = _settings.RuntimeSettings;
             _settings.ParametersOverrides.ScaleConsumerBenefits = rs.ConsumerBenefitsScale != 1;
             _settings.ParametersOverrides.ConsumerBenefits = rs.ConsumerBenefitsScale;
             List<ModelYear> years = new List<ModelYear>();
-            for (int y = Math.Max(_data.MinYear.Year, rs.AnalysisStartYear); y <= Math.Min(_data.MaxYear.Year, rs.AnalysisEndYear); y++)
+            for (int y = _data.MinYear.Year; y <= _data.MaxYear.Year; y++)
             {
                years.Add(new ModelYear(y));
             }
@@ -193,15 +218,19 @@ namespace Garvirel.Cafe.Model
                   results[year.Index] = work.Clone();
                   Effects.Begin(scen, year, _data, results[year.Index], _settings);
                }
+               if (_state != ModelingState.StopRequested)
+               {
+                  OnScenarioModeled(scen);
+                  if (ScenarioCompleted != null)
+                  {
+                     ScenarioCompleted(this, new ModelingProgressEventArgs(new ModelingProgress { Scenario = scen }));
+                  }
+               }
+               // A stop during the scenario's reports removed its workbooks: the run is stopped.
                if (_state == ModelingState.StopRequested)
                {
                   final = ModelingState.Stopped;
                   break;
-               }
-               OnScenarioModeled(scen);
-               if (ScenarioCompleted != null)
-               {
-                  ScenarioCompleted(this, new ModelingProgressEventArgs(new ModelingProgress { Scenario = scen }));
                }
             }
          }
@@ -214,14 +243,22 @@ namespace Garvirel.Cafe.Model
          {
             _progress.ProgressString = "Modeling failed: " + e.Message;
             final = ModelingState.Stopped;
+            if (Prompt != null)
+            {
+               Prompt(this, new PromptEventArgs("CAFE Model Error", _progress.ProgressString, PromptOption.Ok));
+            }
          }
-         _watch.Stop();
-         // Set under the lock, so a stop requested now cannot follow the terminal state.
-         lock (_lock)
+         finally
          {
-            _state = final;
+            _watch.Stop();
+            // Set under the lock, so a stop requested now cannot follow the terminal state; the
+            // event is raised outside it, as its handlers may wait for a thread that stops.
+            lock (_lock)
+            {
+               _state = final;
+            }
+            OnModelingChanged(final);
          }
-         SetState(final);
       }
 
       /// <summary>

@@ -61,7 +61,22 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
         #region //////////// Constructors ////////////
         /// <summary>Initializes a new instance of the <see cref="XlEISReportGenerator"/> class</summary>
         /// <param name="compliance">the compliance model</param>
-        public XlEISReportGenerator(ICompliance compliance) : base(compliance) {}
+        public XlEISReportGenerator(ICompliance compliance) : base(compliance) {
+            compliance.ModelingChanged += new ModelingEventHandler(this.Compliance_ModelingChanged);
+        }
+        #endregion
+
+        #region //////////// Event Handlers ////////////
+        /// <summary>
+        /// A run that stops before its last scenario is reported closes the EIS writers, which
+        /// deletes their workbooks, and the shared template, as each scenario's reports are closed.
+        /// </summary>
+        private void Compliance_ModelingChanged(object sender, ModelingEventArgs e) {
+            if (e.State == ModelingState.Stopped && _active) {
+                CloseReports(this.Compliance.Settings.Scenarios.Count - 1);
+                CloseTemplate();
+            }
+        }
         #endregion
 
         #region //////////// Overrides ////////////
