@@ -84,6 +84,18 @@ namespace Garvirel.Cafe.Tests
             Assert.True(s.EffectsData.Gallons.TotalAll.Gasoline > 0);
             Assert.True(s.Manufacturers[0].EffectsData.VMT.DomesticAuto.Gasoline > 0);
             Assert.True(s.EffectsData.UndiscountedOwnerAndSocietalCosts.TotalSocialCosts.TotalAll != 0);
+
+            // The DCT's loss of value: $48 on Gamma's large truck, $40 on its large car and on Alpha's wagon.
+            Assert.Equal(48, gamma.Vehicles[2].ModelData.LossOfValue);
+            Assert.Equal((48 * 57000 + 40 * (32000 + 62000)) / 1000.0, s.EffectsData.UndiscountedOwnerAndSocietalCosts.LossOfValue.TotalAll, 6);
+            // MR1 cuts Alpha's pickup by 2% (96 lb above the LT threshold): LargeEffect * LargeBase
+            // per 100 lb and billion miles, at the fatality cost in thousands of dollars.
+            EffectsData alpha = s.Manufacturers[0].EffectsData;
+            Assert.Equal(4704, s.Manufacturers[0].Vehicles[3].Description.CurbWeight, 6);
+            double fatalities = alpha.SftVMT[RegulatoryClass.LightTruck, SafetyClass.LT] / 1e8 * 96 * -0.005 * 1700;
+            Assert.True(fatalities < 0);
+            Assert.Equal(fatalities, alpha.SftFatalities[RegulatoryClass.LightTruck, SafetyClass.LT], 9);
+            Assert.Equal(fatalities * 6000, alpha.UndiscountedOwnerAndSocietalCosts.FatalityCosts.LightTruck, 6);
             Directory.Delete(settings.OutputSettings.OutputPath, true);
         }
 
@@ -153,6 +165,31 @@ namespace Garvirel.Cafe.Tests
         }
 
         [Fact]
+        public void MergedClassesAreSummarizedAsBooked()
+        {
+            Industry data;
+            ModelingSettings settings = LoadSamples(out data);
+            settings.Scenarios[1].RegulatoryMerging[12] = "Y";
+            settings.Scenarios[1].IncludeAC[12] = true;
+            settings.Scenarios[1].PCACCost[12] = 100;
+            ICompliance model = new ComplianceModel();
+            Assert.Equal("StartRequested Running Completed", Run(model, data, settings, m => { }));
+            string reports = Path.Combine(settings.OutputSettings.OutputPath, "reports");
+            XlUtilities xl = new XlUtilities(Path.Combine(reports, "Industry_Compliance_Summary_Sn1.xls"), true);
+            object[,] sheet = xl.GetData("Scenario 1, Model Year 2012");
+            xl.Close();
+            Directory.Delete(settings.OutputSettings.OutputPath, true);
+            // Beta sells only imported cars: merged, they comply, and are summarized, as domestic autos.
+            Manufacturer.CModelData beta = model.GetData(model.Settings.Scenarios[1])[12].Manufacturers[1].ModelData;
+            int row = 4;
+            while (!Equals(sheet[row, 1], "Beta Autos") || !Equals(sheet[row, 2], "DomesticAuto")) { row++; }
+            Assert.Equal(82000 + 42000 + 52000, (double)sheet[row, 3]);
+            Assert.Equal(beta.TechCost.DomesticAuto, (double)sheet[row, 9], 6);
+            Assert.True(beta.TechCost.DomesticAuto > 100 * (82000 + 42000 + 52000));
+            for (int r = 4; r <= sheet.GetUpperBound(0); r++) { Assert.NotEqual("ImportedAuto", sheet[r, 2]); }
+        }
+
+        [Fact]
         public void ReportsHoldTheResults()
         {
             Industry data;
@@ -179,7 +216,7 @@ namespace Garvirel.Cafe.Tests
                 EffectsData effects = model.GetData(model.Settings.Scenarios[0])[11].EffectsData;
                 xl = new XlUtilities(Path.Combine(reports, "Industry_Effects_Details_Sn0.xls"), true);
                 sheet = xl.GetData("Scenario 0, Model Year 2011");
-                Assert.Equal("Gasoline: Gallons", sheet[8, 1]);
+                Assert.Equal("Gasoline: Gallons (thousands)", sheet[8, 1]);
                 Assert.Equal(effects.Gallons.LightTruck.Gasoline, (double)sheet[8, 4], 6);
                 xl.Close();
             }

@@ -48,7 +48,7 @@ namespace Garvirel.Cafe.Data
         [Serializable]
         public sealed class CModelData
         {
-            /// <summary>The value an owner loses on the technology added, in dollars.</summary>
+            /// <summary>The value an owner loses on the technology added, in dollars per vehicle.</summary>
             public double LossOfValue;
             /// <summary>The cost of the technology the model added, in dollars per vehicle.</summary>
             public double TechCost;

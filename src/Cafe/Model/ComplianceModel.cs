@@ -49,7 +49,7 @@ namespace Garvirel.Cafe.Model
       {
          public Vehicle Vehicle;
          public int Tech;
-         public double Cost, Improvement, EffectiveCost;
+         public double Cost, Improvement, EffectiveCost, LossOfValue, WeightChange;
       }
 
       #endregion
@@ -304,7 +304,7 @@ namespace Garvirel.Cafe.Model
       /// Returns the regulatory class a vehicle complies in; with regulatory merging, imported autos
       /// comply with domestic autos.
       /// </summary>
-      RegulatoryClass Group(Vehicle v, Scenario scen, int y)
+      internal static RegulatoryClass Group(Vehicle v, Scenario scen, int y)
       {
          return (v.RegClass == RegulatoryClass.ImportedAuto && IsMerged(scen, y)) ? RegulatoryClass.DomesticAuto : v.RegClass;
       }
@@ -452,7 +452,8 @@ namespace Garvirel.Cafe.Model
                {
                   continue;
                }
-               Candidate c = new Candidate { Vehicle = v, Tech = t, Cost = values.Cost, Improvement = values.FuelConsumptionImprovement };
+               Candidate c = new Candidate { Vehicle = v, Tech = t, Cost = values.Cost, Improvement = values.FuelConsumptionImprovement,
+                  LossOfValue = values.LossOfValue, WeightChange = values.WeightChange };
                TechnologySynergiesTable.TechnologySynergies syn = tech.Synergies[techClass];
                foreach (int u in used)
                {
@@ -501,7 +502,8 @@ namespace Garvirel.Cafe.Model
 
       /// <summary>
       /// Adds (or with a sign of -1 takes back) a technology: fuel consumption falls by its
-      /// improvement, and its cost is added to the vehicle's.
+      /// improvement, curb weight changes by its weight change, and its cost and loss of value are
+      /// added to the vehicle's.
       /// </summary>
       static void Apply(Candidate c, int sign = 1)
       {
@@ -511,8 +513,10 @@ namespace Garvirel.Cafe.Model
          {
             d.FuelEconomy[fuel] *= factor;
          }
+         d.CurbWeight *= sign > 0 ? 1 + c.WeightChange : 1 / (1 + c.WeightChange);
          c.Vehicle.ModelData.TechApplied[c.Tech] = sign > 0;
          c.Vehicle.ModelData.TechCost += sign * c.Cost;
+         c.Vehicle.ModelData.LossOfValue += sign * c.LossOfValue;
       }
 
       /// <summary>

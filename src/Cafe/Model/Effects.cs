@@ -641,7 +641,7 @@ namespace Garvirel.Cafe.Model {
 
 			// calc advanced technology (lost value) costs
 
-			double crLoV = sVeh.ModelData.LossOfValue / 1000.0; // 1000s
+			double crLoV = sVeh.ModelData.LossOfValue * veh_sales / 1000.0; // 1000s
 			// Loss of value occurs once, at purchase. It is discounted by a single (1 - rate)
 			// factor, not by the yearly power series.
 			double dCRLoV = crLoV * (1 - eco.DiscountRate);

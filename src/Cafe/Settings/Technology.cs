@@ -53,6 +53,10 @@ namespace Garvirel.Cafe.Settings
             public double FuelConsumptionImprovement;
             /// <summary>The cost per vehicle, in dollars.</summary>
             public double Cost;
+            /// <summary>The value an owner loses per vehicle, in dollars.</summary>
+            public double LossOfValue;
+            /// <summary>The fraction by which the technology changes curb weight; negative for a cut.</summary>
+            public double WeightChange;
         }
 
         private int _index;

@@ -85,6 +85,10 @@ namespace Garvirel.Cafe.EIS.Model
             double[] survival = isCar ? p.VehicleAgeData.SurvivalCars : p.VehicleAgeData.SurvivalTrks;
             double[] miles = isCar ? p.VehicleAgeData.GetCarMilesDriven(est) : p.VehicleAgeData.GetTrkMilesDriven(est);
             FuelValue onRoad = FuelValue.One - p.EconomicData.TestVsOnRoadGap;
+            // Electricity and hydrogen are in gallon equivalents, which turn into BTU at gasoline's
+            // energy density, as in the effects.
+            FuelValue density = p.FuelProperties.EnergyDensity;
+            density.Electricity = density.Hydrogen = density.Gasoline;
             EmissionType[] types = (EmissionType[])Enum.GetValues(typeof(EmissionType));
             for (int m = 0; m < EISAnalysisData.NumYears; m++)
             {
@@ -112,7 +116,7 @@ namespace Garvirel.Cafe.EIS.Model
                         FieldInfo upstream = typeof(Parameters.UpstreamEmissionsValues).GetField(type.ToString());
                         FuelValue rate = upstream == null ? new FuelValue() : (FuelValue)upstream.GetValue(p.UpstreamEmissions);
                         // Gallons times energy density (BTU) gives million BTU over 1e6; the rates are per million BTU.
-                        em.Upstream[m, c] = (gpm * p.FuelProperties.EnergyDensity * rate).Total * vmt / 1e6 / 1e6;
+                        em.Upstream[m, c] = (gpm * density * rate).Total * vmt / 1e6 / 1e6;
                         em.Total[m, c] = em.Upstream[m, c] + em.Tailpipe[m, c];
                     }
                 }

@@ -8,8 +8,8 @@ namespace Garvirel.Cafe.IO.InputParsers
 {
    /// <summary>
    /// Reads the technologies input: the "Technologies" worksheet gives, one row per technology and
-   /// technology class it applies to, the year it is available, its fuel-consumption improvement and
-   /// its cost; the "Synergies" worksheet gives the synergies between two technologies in a class.
+   /// technology class it applies to, the year it is available, its fuel-consumption improvement, its
+   /// cost, loss of value and weight change; the "Synergies" worksheet gives the synergies between two technologies in a class.
    /// </summary>
    internal sealed class XlTechnologiesParser : XlParser
    {
@@ -46,7 +46,7 @@ namespace Garvirel.Cafe.IO.InputParsers
          if (this.ActivateRequiredWorksheet("Technologies"))
          {
             int[] c = this.FindColumns(0, new string[] { "Index", "Name", "Technology Class", "Year Available",
-               "Fuel Consumption Improvement", "Cost" });
+               "Fuel Consumption Improvement", "Cost", "Loss of Value", "Weight Change" });
             for (int row = 1; row < this.Rows; row++)
             {
                TechnologyClass techClass;
@@ -61,6 +61,8 @@ namespace Garvirel.Cafe.IO.InputParsers
                values.YearAvailable = this.GetInt32(row, c[3]);
                values.FuelConsumptionImprovement = this.GetDouble(row, c[4]);
                values.Cost = this.GetDouble(row, c[5]);
+               values.LossOfValue = this.GetDouble(row, c[6]);
+               values.WeightChange = this.GetDouble(row, c[7]);
                if (!ModelYear.IsValid(values.YearAvailable))
                {
                   this.LogError("Technologies, row " + (row + 1) + ":  Year Available is not valid.");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Garvirel.Cafe.Data;
+using Garvirel.Cafe.Model;
 using Garvirel.Cafe.Settings;
 using Garvirel.XlLib;
 
@@ -38,7 +39,8 @@ namespace Garvirel.Cafe.IO.Reporting
             foreach (RegulatoryClass rc in RegClasses)
             {
                double s = 0;
-               mfr.Vehicles.ForEach(v => s += (v.IsValid(year.Index) && v.RegClass == rc) ? v.Description.Sales[year.Index] : 0);
+               // Vehicles are grouped as the model booked them: under merging, imported autos are domestic.
+               mfr.Vehicles.ForEach(v => s += (v.IsValid(year.Index) && ComplianceModel.Group(v, scen, year.Index) == rc) ? v.Description.Sales[year.Index] : 0);
                if (s <= 0)
                   continue;
                object[] values = { mfr.Description.Name, rc.ToString(), s, md.PreliminaryStandard[rc], md.Standard[rc], md.CAFE[rc], md.Credits[rc], md.Fines[rc], md.TechCost[rc] };
