@@ -73,6 +73,8 @@ namespace Garvirel.Cafe.Model
       Dictionary<int, Industry[]> _results = new Dictionary<int, Industry[]>();
       ModelingProgress _progress;
       volatile ModelingState _state = ModelingState.Unstarted;
+      /// <summary>Whether the worker is within the run's try block, where a thread abort is caught.</summary>
+      volatile bool _working;
       readonly object _lock = new object();
 
       #endregion
@@ -112,6 +114,7 @@ namespace Garvirel.Cafe.Model
          }
          SetState(ModelingState.StartRequested);
          SetState(ModelingState.Running);
+         _working = false;
          _thread = new Thread(Run) { IsBackground = true, Name = "ComplianceModel" };
          _thread.Start();
       }
@@ -134,7 +137,8 @@ namespace Garvirel.Cafe.Model
       public void Abort(bool abortWhenReady)
       {
          // Under the lock, so the run cannot end between the check and the event, and the stop
-         // cannot follow the run's terminal state.
+         // cannot follow the run's terminal state. A worker not yet in its try block stops when ready.
+         bool abortThread;
          lock (_lock)
          {
             if (!Running)
@@ -142,8 +146,9 @@ namespace Garvirel.Cafe.Model
                return;
             }
             SetState(ModelingState.StopRequested);
+            abortThread = !abortWhenReady && _working;
          }
-         if (!abortWhenReady && _thread != null)
+         if (abortThread)
          {
             _thread.Abort();
          }
@@ -185,6 +190,7 @@ namespace Garvirel.Cafe.Model
          // The terminal state is set in the finally block, where a thread abort cannot land.
          try
          {
+            _working = true;
             _watch.Start();
             if (_data == null || _settings == null || _settings.Technologies == null || _settings.Parameters == null ||
                _settings.TailpipeEmissions == null || _settings.Scenarios == null)
