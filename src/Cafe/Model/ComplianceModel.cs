@@ -33,7 +33,7 @@ namespace Garvirel.Cafe.Model
          /// <summary>While the scenario's workbooks are written, says so.</summary>
          public string ProgressString
          {
-            get { return Reports != null && Reports.Reporting ? "Writing the reports of scenario " + Scenario.Index + " ..." : _progressString; }
+            get { return _progressString == null && Reports != null && Reports.Reporting ? "Writing the reports of scenario " + Scenario.Index + " ..." : _progressString; }
             set { _progressString = value; }
          }
          public Scenario Scenario { get; set; }
@@ -137,7 +137,8 @@ namespace Garvirel.Cafe.Model
       public void Abort(bool abortWhenReady)
       {
          // Under the lock, so the run cannot end between the check and the event, and the stop
-         // cannot follow the run's terminal state. A worker not yet in its try block stops when ready.
+         // cannot follow the run's terminal state. A worker not yet in its try block, or writing
+         // reports (whose clean-up an abort would cut, leaving their files open), stops when ready.
          bool abortThread;
          lock (_lock)
          {
@@ -146,7 +147,7 @@ namespace Garvirel.Cafe.Model
                return;
             }
             SetState(ModelingState.StopRequested);
-            abortThread = !abortWhenReady && _working;
+            abortThread = !abortWhenReady && _working && (_progress.Reports == null || !_progress.Reports.Reporting);
          }
          if (abortThread)
          {

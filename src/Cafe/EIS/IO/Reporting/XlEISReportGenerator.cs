@@ -70,9 +70,12 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
         /// <summary>
         /// A run that stops before its last scenario is reported closes the EIS writers, which
         /// deletes their workbooks, and the shared template, as each scenario's reports are closed.
+        /// The generator serves one run.
         /// </summary>
         private void Compliance_ModelingChanged(object sender, ModelingEventArgs e) {
-            if (e.State == ModelingState.Stopped && _active) {
+            if (e.State != ModelingState.Stopped && e.State != ModelingState.Completed) return;
+            this.Compliance.ModelingChanged -= new ModelingEventHandler(this.Compliance_ModelingChanged);
+            if (_active) {
                 CloseReports(this.Compliance.Settings.Scenarios.Count - 1);
                 CloseTemplate();
             }
