@@ -82,6 +82,16 @@ namespace Garvirel.Cafe.UI
 
         #endregion
 
+        /// <summary>
+        /// Lets the panel scroll to the controls lying outside the area it is given; set once the
+        /// panel is loaded, so that the controls anchored to its right edge stay beside the scroll bar.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            AutoScroll = true;
+        }
+
         #region Change tracking
 
         private static object GetValue(Control c)

@@ -377,6 +377,8 @@ namespace Garvirel.Cafe.UI
                     }
 
                     panel.Location = panelLocation;
+                    // A panel scrolls within the area, so none keeps a minimum width beyond it.
+                    panel.MinimumSize = Size.Empty;
                     panel.Size = panelSize;
 
                     _items[i] = new PanelItem( PanelNames[i], node, panel, enabled );

@@ -492,7 +492,6 @@ namespace Garvirel.Cafe.UI.Panels
             ux_fatalityRateEstimatesPanel.Controls.Add(ux_fatalityRateLow);
             ux_fatalityRateEstimatesPanel.Controls.Add(ux_fatalityRateAverage);
             ux_fatalityRateEstimatesPanel.Controls.Add(ux_fatalityRateHigh);
-            ux_fatalityRateEstimatesPanel.Dock = DockStyle.Fill;
             ux_fatalityRateEstimatesPanel.Location = new Point(2, 17);
             ux_fatalityRateEstimatesPanel.Margin = new Padding(0);
             ux_fatalityRateEstimatesPanel.Name = "ux_fatalityRateEstimatesPanel";
@@ -633,7 +632,6 @@ namespace Garvirel.Cafe.UI.Panels
             ux_complianceProgramPanel.Controls.Add(ux_complianceProgramCAFE);
             ux_complianceProgramPanel.Controls.Add(ux_complianceProgramCO2);
             ux_complianceProgramPanel.Controls.Add(ux_complianceProgramBoth);
-            ux_complianceProgramPanel.Dock = DockStyle.Fill;
             ux_complianceProgramPanel.Location = new Point(2, 17);
             ux_complianceProgramPanel.Margin = new Padding(0);
             ux_complianceProgramPanel.Name = "ux_complianceProgramPanel";
@@ -872,7 +870,6 @@ namespace Garvirel.Cafe.UI.Panels
             ux_demSalesEstimatorPanel.Controls.Add(ux_demSalesEstimatorNominalForecast);
             ux_demSalesEstimatorPanel.Controls.Add(ux_demSalesEstimatorPriceElasticity);
             ux_demSalesEstimatorPanel.Controls.Add(ux_demSalesEstimatorPriceElasticityMultiplierPanel);
-            ux_demSalesEstimatorPanel.Dock = DockStyle.Fill;
             ux_demSalesEstimatorPanel.FlowDirection = FlowDirection.TopDown;
             ux_demSalesEstimatorPanel.Location = new Point(2, 17);
             ux_demSalesEstimatorPanel.Margin = new Padding(0);
@@ -953,7 +950,6 @@ namespace Garvirel.Cafe.UI.Panels
             ux_demDfsModelPanel.Controls.Add(ux_demDfsModelExperimental);
             ux_demDfsModelPanel.Controls.Add(ux_demDfsModelPriceElasticity);
             ux_demDfsModelPanel.Controls.Add(ux_demDfsModelPriceCoefficientPanel);
-            ux_demDfsModelPanel.Dock = DockStyle.Fill;
             ux_demDfsModelPanel.FlowDirection = FlowDirection.TopDown;
             ux_demDfsModelPanel.Location = new Point(2, 17);
             ux_demDfsModelPanel.Margin = new Padding(0);
@@ -1064,7 +1060,6 @@ namespace Garvirel.Cafe.UI.Panels
             ux_demAdvancedSettingsPanel.AutoSize = true;
             ux_demAdvancedSettingsPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             ux_demAdvancedSettingsPanel.Controls.Add(ux_demDisableDynamicVmtModel);
-            ux_demAdvancedSettingsPanel.Dock = DockStyle.Fill;
             ux_demAdvancedSettingsPanel.FlowDirection = FlowDirection.TopDown;
             ux_demAdvancedSettingsPanel.Location = new Point(2, 17);
             ux_demAdvancedSettingsPanel.Margin = new Padding(0);
@@ -1222,6 +1217,8 @@ namespace Garvirel.Cafe.UI.Panels
                             // the margin by 5.
                             margin.Left += width - control.Parent.Right - 8;
                             control.Margin = margin;
+                            // The row then fills the panel, so it must not wrap its box below the label.
+                            ((FlowLayoutPanel)control.Parent).WrapContents = false;
                         }
                     }
                 }
