@@ -120,7 +120,7 @@ namespace Garvirel.XlLib
       #region Helpers
       /// <summary>
       /// Converts an object array to "{a,b,c}". An empty array gives "{}", and any other object
-      /// falls back to its own ToString. A null element inside the array would throw.
+      /// falls back to its own ToString. A null element gives an empty entry.
       /// </summary>
       private string ConvertCustomValues(object values)
       {
@@ -133,7 +133,7 @@ namespace Garvirel.XlLib
             object[] valArray = (object[])values;
             string valString = "{";
             for (int i = 0, n = valArray.Length; i < n; i++)
-               valString += valArray[i].ToString() + ",";
+               valString += valArray[i] + ",";
             // TrimEnd removes only the trailing commas added by the loop. Elements whose text ends
             // in a comma would also lose that comma.
             return valString.TrimEnd(',') + "}";

@@ -21,14 +21,21 @@ namespace Garvirel.Cafe.Tests
             return Path.Combine(dir, "samples", name);
         }
 
-        /// <summary>Copies a sample, lets the caller break it, and returns the parser's InputException message.</summary>
-        static string Broken(string name, Action<HSSFWorkbook> breakIt, Action<string> parse)
+        /// <summary>Copies a sample, lets the caller change it, and returns the copy's path.</summary>
+        static string Changed(string name, Action<HSSFWorkbook> change)
         {
             HSSFWorkbook wb;
             using (FileStream fs = File.OpenRead(Sample(name))) wb = new HSSFWorkbook(fs);
-            breakIt(wb);
+            change(wb);
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
             using (FileStream fs = File.Create(path)) wb.Write(fs);
+            return path;
+        }
+
+        /// <summary>Copies a sample, lets the caller break it, and returns the parser's InputException message.</summary>
+        static string Broken(string name, Action<HSSFWorkbook> breakIt, Action<string> parse)
+        {
+            string path = Changed(name, breakIt);
             try { return Assert.Throws<InputException>(() => parse(path)).Message; }
             finally { File.Delete(path); }
         }
@@ -50,6 +57,11 @@ namespace Garvirel.Cafe.Tests
             Assert.Equal(66000, van.Description.Sales[11]);
             Assert.Equal(RegulatoryClass.ImportedAuto, ind.Manufacturers[1].Vehicles[0].RegClass);
             Assert.Equal(SafetyClass.CM, gamma.Vehicles[1].SafetyClass);
+
+            // A fuel share of 1 given as a sum of decimals, which doubles round to 0.9999999999999999.
+            string path = Changed("MarketData.xls", wb => wb.GetSheet("Vehicles").GetRow(2).GetCell(12).SetCellValue(0.6 + 0.3 + 0.1));
+            try { Assert.Equal(3, XlParser.ParseMarketData(path).ManufacturerCount); }
+            finally { File.Delete(path); }
         }
 
         [Fact]
@@ -103,6 +115,7 @@ namespace Garvirel.Cafe.Tests
             List<Scenario> scens = XlParser.ParseScenarios(Sample("Scenarios.xls"));
             Assert.Equal(2, scens.Count);
             Assert.True(scens[0].IsBaseline);
+            Assert.False(new Scenario(scens[0], 2, null).IsBaseline);
             Assert.Equal("Higher standards", scens[1].Description);
             Assert.Equal(13, scens[1].AutoFunctionType.Length);
             Assert.Equal(31.5, scens[1].AutoCoefficients[0, 12]);

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 using System.Windows.Forms;
 using Garvirel.Cafe.Data;
 using Garvirel.Cafe.Model;
@@ -46,8 +50,21 @@ namespace Garvirel.Cafe.Tests
                 Assert.Equal("Higher standards", opened.Settings.Scenarios[1].Description);
                 Assert.Equal(1000, opened.RefreshInterval);
                 Assert.Throws<IOException>(() => new Session(main, path + ".missing"));
+
+                // A session file that names a type other than the program's is refused before that type is created.
+                using (GZipStream gz = new GZipStream(File.Create(path), CompressionMode.Compress))
+                    new BinaryFormatter().Serialize(gz, new object[] { null, null, new ModelingSettings(), 1000, new Foreign() });
+                Assert.Throws<Exception>(() => new Session(main, path));
+                Assert.False(Foreign.Created);
             }
             finally { File.Delete(path); }
+        }
+
+        [Serializable]
+        public class Foreign
+        {
+            public static bool Created;
+            [OnDeserialized] void Read(StreamingContext context) { Created = true; }
         }
 
         [Fact]
@@ -71,6 +88,31 @@ namespace Garvirel.Cafe.Tests
         }
 
         [Fact]
+        public void InputPanelLoadsTheChosenWorkbooks()
+        {
+            Form form = new Form();
+            InputPanel panel = new InputPanel();
+            form.Controls.Add(panel);
+            form.Show();
+            InputSettings settings = new InputSettings();
+            panel.SetInitialState(settings, null);
+            foreach (string name in new[] { "MarketData", "Technologies", "Parameters", "TailpipeEmissions", "Scenarios" })
+                Find<TextBox>(panel, "ux_" + char.ToLower(name[0]) + name.Substring(1) + "File").Text = ParserTests.Sample(name + ".xls");
+            Assert.True(panel.SettingsChanged);
+
+            // The loading reads and colours the boxes, so it runs on the thread that owns them.
+            int loader = 0;
+            panel.ParsingChanged += (s, e) => loader = Thread.CurrentThread.ManagedThreadId;
+            panel.SaveChanges();
+            DateTime end = DateTime.Now.AddSeconds(30);
+            do { Application.DoEvents(); } while ((loader == 0 || panel.Parsing) && DateTime.Now < end);
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, loader);
+            Assert.Equal(3, panel.MarketData.ManufacturerCount);
+            Assert.Equal(ParserTests.Sample("Scenarios.xls"), settings.ScenariosFile);
+            form.Close();
+        }
+
+        [Fact]
         public void RuntimeSettingsAreCheckedAndMatchTheirProfile()
         {
             RuntimeSettings rs = new ModelingSettings().RuntimeSettings;
@@ -89,6 +131,32 @@ namespace Garvirel.Cafe.Tests
             Assert.True(Find<RadioButton>(panel, "ux_settingsProfileCustom").Checked);
             panel.SaveChanges();
             Assert.Equal(2005, rs.AnalysisStartYear);
+
+            // Price elasticity, then the light-duty profile's plain estimator and DFS model.
+            rs.SalesEstimator = SalesEstimator.PriceElasticity;
+            rs.DfsModel = DfsModel.PriceElasticity;
+            panel = new RuntimeSettingsPanel();
+            panel.SetInitialState(rs);
+            Application.RaiseIdle(EventArgs.Empty);
+            Find<RadioButton>(panel, "ux_settingsProfileLightDuty").Checked = true;
+            panel.SaveChanges();
+            Assert.Equal(SalesEstimator.FixedForecast, rs.SalesEstimator);
+            Assert.Equal(DfsModel.FixedFleetShares, rs.DfsModel);
+
+            // A disposed panel is no longer held by the idle check.
+            WeakReference disposed = DisposedPanel();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(disposed.IsAlive);
+        }
+
+        static WeakReference DisposedPanel()
+        {
+            RuntimeSettingsPanel panel = new RuntimeSettingsPanel();
+            panel.SetInitialState(new ModelingSettings().RuntimeSettings);
+            panel.Dispose();
+            return new WeakReference(panel);
         }
 
         [Fact]

@@ -132,8 +132,7 @@ namespace Garvirel.Cafe.EspressoUI
 					break;
 			}
 
-			// Any exception from the base handler is written to the console and the message
-			// carries on. No exception escapes WndProc.
+			// Any exception from the base handler is written to the console and then passed on.
 			try
 			{
 				base.WndProc(ref m);
@@ -141,6 +140,7 @@ namespace Garvirel.Cafe.EspressoUI
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.ToString());
+				throw;
 			}
 		}
 
@@ -635,17 +635,18 @@ namespace Garvirel.Cafe.EspressoUI
 
 		private int GetPreferredWidth()
 		{
-			Graphics g = CreateGraphics();
-
-			StringFormat format = new StringFormat();
-			if (!_textLeftAlign)
+			using (Graphics g = CreateGraphics())
+			using (StringFormat format = new StringFormat())
 			{
-				format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
-			}
+				if (!_textLeftAlign)
+				{
+					format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
+				}
 
-			// The width is the measured text plus one image square (Height) plus 4 px of margin,
-			// rounded up.
-			return (int)Math.Ceiling(g.MeasureString(Text, Font, int.MaxValue, format).Width + (Height + 4));
+				// The width is the measured text plus one image square (Height) plus 4 px of margin,
+				// rounded up.
+				return (int)Math.Ceiling(g.MeasureString(Text, Font, int.MaxValue, format).Width + (Height + 4));
+			}
 		}
 
 		/// <summary>

@@ -37,16 +37,15 @@ namespace Garvirel.Cafe.Settings
         internal Scenario(int index)
         {
             _index = index;
-            // Index 0 is always the baseline. The prototype constructor copies the flag and does
-            // not recompute it.
+            // Index 0 is always the baseline.
             _isBaseline = index == 0;
         }
 
         public Scenario(Scenario prototype, int newIndex, string newDescription)
         {
-            // The new scenario keeps the prototype's baseline flag even when newIndex differs.
             prototype.CloneTo(this);
             _index = newIndex;
+            _isBaseline = newIndex == 0;
             // A null or empty description keeps the prototype's description.
             if (newDescription != null && newDescription != "")
                 _description = newDescription;

@@ -179,6 +179,36 @@ namespace Garvirel.Cafe.UI
 			public const string COMPLIANCE_STATUS_Completed = "Modeling Completed!";
 			public const string COMPLIANCE_STATUS_Unstarted = "The Modeling Process has not Started.";
 		}
+
+		/// <summary>
+		/// Lets a session file create only the program's own types and the framework types that they
+		/// hold (primitives, strings, types, lists, dictionaries and their comparers); any other type
+		/// refuses the file.
+		/// </summary>
+		private sealed class SessionBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			private static readonly Type[] FrameworkTypes = new Type[] {
+				typeof(object), typeof(string), typeof(Type), typeof(System.Collections.Generic.List<>),
+				typeof(System.Collections.Generic.Dictionary<,>), typeof(System.Collections.Generic.KeyValuePair<,>),
+				typeof(object).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
+				typeof(object).Assembly.GetType("System.Collections.Generic.ObjectEqualityComparer`1") };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !IsAllowed(type))
+					throw new System.Runtime.Serialization.SerializationException("The type " + typeName + " cannot be read from a session file.");
+				return type;
+			}
+
+			private static bool IsAllowed(Type type)
+			{
+				if (type.IsArray) return IsAllowed(type.GetElementType());
+				if (type.IsGenericType && !type.IsGenericTypeDefinition)
+					return IsAllowed(type.GetGenericTypeDefinition()) && Array.TrueForAll(type.GetGenericArguments(), IsAllowed);
+				return type.IsPrimitive || Array.IndexOf(FrameworkTypes, type) != -1 || type.Assembly == typeof(Session).Assembly;
+			}
+		}
 		#endregion
 
 		#region Construction
@@ -256,15 +286,15 @@ namespace Garvirel.Cafe.UI
 					System.Windows.Forms.MessageBoxIcon.Question,
 					System.Windows.Forms.MessageBoxDefaultButton.Button3);
 
-				if (result == System.Windows.Forms.DialogResult.Cancel)
+				// A save whose dialog is cancelled keeps the session open, as Cancel does.
+				if (result == System.Windows.Forms.DialogResult.Cancel ||
+					(result == System.Windows.Forms.DialogResult.Yes && !SaveSession()))
 				{
 					e.Cancel = true;
 				}
 				else
 				{
 					e.Cancel = false;
-
-					if (result == System.Windows.Forms.DialogResult.Yes) SaveSession();
 
 					// Null out unmanaged components to avoid RCW ExternalExceptions
 					_compliance = null;
@@ -288,6 +318,7 @@ namespace Garvirel.Cafe.UI
 
 			UpdateStatus(SessionMessages.OPEN_STATUS_LoadingSession);
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bFormat = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			bFormat.Binder = new SessionBinder();
 			System.IO.Stream decompStream = null;
 			System.IO.Compression.GZipStream gzStream = null;
 

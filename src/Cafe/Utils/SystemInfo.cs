@@ -21,10 +21,10 @@ namespace Garvirel.Cafe.Utils
             // The value is null when the variable is unset, and then both architecture flags are
             // false.
             ProcessorArchitecture = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
-            // Only exact x86/X86 and x64/X64 match; other values such as AMD64 leave both flags
-            // false.
+            // Windows reports AMD64 on 64-bit x86 machines; other values such as ARM64 leave both
+            // flags false.
             ProcessorArchitecture_x86 = (ProcessorArchitecture == "x86" || ProcessorArchitecture == "X86");
-            ProcessorArchitecture_x64 = (ProcessorArchitecture == "x64" || ProcessorArchitecture == "X64");
+            ProcessorArchitecture_x64 = (ProcessorArchitecture == "x64" || ProcessorArchitecture == "X64" || ProcessorArchitecture == "AMD64");
             MachineName = Environment.MachineName;
             OSVersion = Environment.OSVersion.ToString();
             CLRVersion = Environment.Version.ToString();

@@ -201,8 +201,9 @@ namespace Garvirel.Cafe.EspressoUI.ModelCharts {
             double maxValue = Math.Max(standards.Max(), ratings.Max());
             double roundValue = regProg.IsCO2() ? 50 : 15;
 
-            // This is just to set an auto-grid-axis for the user
-            this.PrimaryAxisMaxValue = Math.Ceiling(maxValue / roundValue) * roundValue;
+            // This is just to set an auto-grid-axis for the user while a run is in progress
+            if (_compliance.IsRunning)
+                this.PrimaryAxisMaxValue = Math.Ceiling(maxValue / roundValue) * roundValue;
             this.SecondaryAxisMaxValue = Double.NaN;
             UpdateDataSeriesValues(0, standards);
             UpdateDataSeriesValues(1, ratings);

@@ -616,10 +616,10 @@ namespace Garvirel.Cafe.IO.InputParsers
          {
             this.LogError(errPfx + "Fuel Share is not valid (at least one Fuel Share value must be specified).");
          }
-         // The sum is compared with exactly 1 using floating-point equality, so the shares entered
-         // must add up to exactly 1.0 in double arithmetic.
-         if (vd.FuelShare.Gasoline + vd.FuelShare.Diesel + vd.FuelShare.Ethanol85 +
-            vd.FuelShare.Electricity + vd.FuelShare.Hydrogen != 1)
+         // The sum may differ from 1 by the rounding of decimal shares in double arithmetic (for
+         // example, 0.6 + 0.3 + 0.1 gives 0.9999999999999999).
+         if (Math.Abs(vd.FuelShare.Gasoline + vd.FuelShare.Diesel + vd.FuelShare.Ethanol85 +
+            vd.FuelShare.Electricity + vd.FuelShare.Hydrogen - 1) > 1e-9)
          {
             this.LogError(errPfx + "Fuel Share is not valid (Fuel Shares for all fuel types must add up to 100%).");
          }

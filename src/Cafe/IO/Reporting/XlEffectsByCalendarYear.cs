@@ -67,14 +67,14 @@ namespace Garvirel.Cafe.IO.Reporting
                 int n = scenData.ManufacturerCount;
 
                 // A matching name overwrites _mfrIndex on every match, so the last matching
-                // manufacturer wins. The index carries over into later model years.
+                // manufacturer wins. The index is looked up again in each model year.
+                _mfrIndex = -1;
                 for (int i = 0; i < n; i++)
                     if (scenData.Manufacturers[i].Description.Name == _mfrName)
                         _mfrIndex = i;
-                if (_mfrIndex == -1)
-                    return;
             }
-            ComputeEffectsValue(year, scenData);
+            if (!_isMfr || _mfrIndex != -1)
+                ComputeEffectsValue(year, scenData);
             if (year.Year == _maxYear)
                 WriteBuffers(scen);
         }

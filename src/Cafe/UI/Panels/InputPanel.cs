@@ -1430,10 +1430,15 @@ namespace Garvirel.Cafe.UI.Panels
             }
 
             // Depth 3 means files are read from the dropped folders and from up to three levels of
-            // subfolders below them.
-            ParseFilesHelper(f, d, found, password, 3);
-
-            EndParse();
+            // subfolders below them. A folder that cannot be listed still ends the parse.
+            try
+            {
+                ParseFilesHelper(f, d, found, password, 3);
+            }
+            finally
+            {
+                EndParse();
+            }
         }
 
         private void ParseFilesHelper(string[] files, string[] dirs, bool[] found, string password, int recurseDepth)
@@ -1908,8 +1913,9 @@ namespace Garvirel.Cafe.UI.Panels
                 if (_inputSettings.EncryptInput)
                     _inputSettings.InputPassword = ux_inputPassword.Text;
 
-                // Loading runs on a new thread, and Parsing stays true until it finishes. The
-                // thread field is replaced on each save.
+                // Loading is started from a new thread, which hands it to the UI thread that owns
+                // the boxes, and Parsing stays true until it finishes. The thread field is replaced
+                // on each save.
                 _saveThread = new Thread(SaveChangesThread);
                 _saveThread.Name = "InputPanelSaveThread";
                 _saveThread.Start();
@@ -1918,6 +1924,12 @@ namespace Garvirel.Cafe.UI.Panels
 
         private void SaveChangesThread()
         {
+            // The loading reads and colours the panel's controls, so it runs on the UI thread.
+            if (InvokeRequired)
+            {
+                Invoke(new EmptyEventHandler(SaveChangesThread));
+                return;
+            }
             // Files are loaded before the base snapshot is taken, so the paths and timestamps that
             // LoadFile updated become the new baseline.
             LoadFiles();
@@ -1927,7 +1939,7 @@ namespace Garvirel.Cafe.UI.Panels
 
         private void PostSave()
         {
-            // Runs on the save thread, so colour resets are marshalled to the UI thread.
+            // Colour resets are marshalled to the UI thread when called from another thread.
             if (InvokeRequired)
                 Invoke(new EmptyEventHandler(PostSave));
             else

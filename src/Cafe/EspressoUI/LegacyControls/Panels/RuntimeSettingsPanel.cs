@@ -1349,8 +1349,9 @@ namespace Garvirel.Cafe.UI.Panels
             // Runs on every idle tick. It rebuilds settings from the controls and picks the
             // profile radio that matches. Light-Duty is tested first, so it wins if both presets
             // are equal. Custom is enabled only when neither preset matches, so a user can never
-            // pick Custom while the values still equal a preset.
-            Application.Idle += (sender, e) =>
+            // pick Custom while the values still equal a preset. Application.Idle is static, so
+            // the handler is removed when the panel is disposed.
+            EventHandler idle = (sender, e) =>
             {
                 // Skipped while FromRuntimeSettings is part-way through. Half-loaded controls
                 // would match no preset and flip the profile to Custom.
@@ -1376,6 +1377,8 @@ namespace Garvirel.Cafe.UI.Panels
                     ux_settingsProfileCustom.Enabled = true;
                 }
             };
+            Application.Idle += idle;
+            Disposed += (sender, e) => Application.Idle -= idle;
 
             ux_settingsProfilePanel.Paint += (sender, e) =>
             {
@@ -1656,7 +1659,9 @@ namespace Garvirel.Cafe.UI.Panels
                     ux_demSalesEstimatorNominalForecast.Checked ? SalesEstimator.NominalForecast : SalesEstimator.UserDefinedForecast;
             set
             {
-                // Any value not listed falls to the price-elasticity checkbox.
+                // Any value not listed falls to the price-elasticity checkbox, which is cleared for
+                // the others.
+                ux_demSalesEstimatorPriceElasticity.Checked = false;
                 switch (value)
                 {
                     case SalesEstimator.FixedForecast:
@@ -1708,7 +1713,9 @@ namespace Garvirel.Cafe.UI.Panels
                     ux_demDfsModelExperimental.Checked ? DfsModel.Experimental : DfsModel.UserDefinedShares;
             set
             {
-                // Any value not listed falls to the price-elasticity checkbox.
+                // Any value not listed falls to the price-elasticity checkbox, which is cleared for
+                // the others.
+                ux_demDfsModelPriceElasticity.Checked = false;
                 switch (value)
                 {
                     case DfsModel.FixedFleetShares:
