@@ -7,6 +7,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Windows.Forms;
 using Garvirel.Cafe.Data;
+using Garvirel.Cafe.EIS.Settings;
 using Garvirel.Cafe.Model;
 using Garvirel.Cafe.Settings;
 using Garvirel.Cafe.UI;
@@ -35,6 +36,7 @@ namespace Garvirel.Cafe.Tests
                 Industry data;
                 session.Settings = ModelTests.LoadSamples(out data);
                 session.Settings.OutputSettings.OutputPath = "/tmp/out";
+                session.Settings.AddCustomRuntimeSettings(typeof(EISSettings), false);
                 session.Data = data;
                 session.Compliance = new ComplianceModel();
                 // The session was never saved, so it is pointed at a file as Save As would.
@@ -48,6 +50,7 @@ namespace Garvirel.Cafe.Tests
                 Assert.Equal(3, opened.Data.ManufacturerCount);
                 Assert.Equal("/tmp/out", opened.Settings.OutputSettings.OutputPath);
                 Assert.Equal("Higher standards", opened.Settings.Scenarios[1].Description);
+                Assert.IsType<EISSettings>(opened.Settings.GetRuntimeSettings(typeof(EISSettings)));
                 Assert.Equal(1000, opened.RefreshInterval);
                 Assert.Throws<IOException>(() => new Session(main, path + ".missing"));
 

@@ -182,8 +182,8 @@ namespace Garvirel.Cafe.UI
 
 		/// <summary>
 		/// Lets a session file create only the program's own types and the framework types that they
-		/// hold (primitives, strings, types, lists, dictionaries and their comparers); any other type
-		/// refuses the file.
+		/// hold (primitives, strings, types and the holder they are written in, lists, dictionaries and
+		/// their comparers); any other type refuses the file.
 		/// </summary>
 		private sealed class SessionBinder : System.Runtime.Serialization.SerializationBinder
 		{
@@ -191,7 +191,8 @@ namespace Garvirel.Cafe.UI
 				typeof(object), typeof(string), typeof(Type), typeof(System.Collections.Generic.List<>),
 				typeof(System.Collections.Generic.Dictionary<,>), typeof(System.Collections.Generic.KeyValuePair<,>),
 				typeof(object).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
-				typeof(object).Assembly.GetType("System.Collections.Generic.ObjectEqualityComparer`1") };
+				typeof(object).Assembly.GetType("System.Collections.Generic.ObjectEqualityComparer`1"),
+				typeof(object).Assembly.GetType("System.UnitySerializationHolder") };
 
 			public override Type BindToType(string assemblyName, string typeName)
 			{
