@@ -277,6 +277,7 @@ namespace Garvirel.Cafe.EspressoUI
 				{
 					g.DrawString(Text, Font, sb, rc, format);
 				}
+				format.Dispose();
 			}
 		}
 
@@ -536,10 +537,9 @@ namespace Garvirel.Cafe.EspressoUI
 			int newW = AnimationExpandedWidth;
 			int h = Height;
 			int x = Left;
-			// The step is computed from 20 parts but the loop below runs 25 times, so the last
-			// five passes push past the target width. Example: target 120, height 20 gives a step
-			// of 5, so the loop reaches 145 before the final Animate sets it back to 120.
-			double iW = ((double)newW - h) / (double)(20);
+			// Expand runs in 25 steps up to the target width. Example: target 120, height 20 gives
+			// a step of 4 px, so the widths are 24, 28, ... 120.
+			double iW = ((double)newW - h) / (double)(25);
 			int dW = 0;
 			int dX = 0;
 

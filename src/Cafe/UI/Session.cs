@@ -448,18 +448,23 @@ namespace Garvirel.Cafe.UI
 				new System.IO.FileStream(_path, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None),
 				System.IO.Compression.CompressionMode.Compress);
 
-			// Compress the stream one buffer at a time
-			byte[] buffer = new byte[4096];
-			int n = 0;
-			do
+			// Compress the stream one buffer at a time; the file is closed even when a write fails
+			try
 			{
-				gzStream.Write(buffer, 0, n);
-				n = compStream.Read(buffer, 0, buffer.Length);
+				byte[] buffer = new byte[4096];
+				int n = 0;
+				do
+				{
+					gzStream.Write(buffer, 0, n);
+					n = compStream.Read(buffer, 0, buffer.Length);
+				}
+				while (n > 0);
 			}
-			while (n > 0);
-
-			gzStream.Close();
-			compStream.Close();
+			finally
+			{
+				gzStream.Close();
+				compStream.Close();
+			}
 
 			// Update session info
 			this.Text = SessionName;

@@ -143,7 +143,8 @@ namespace Garvirel.Cafe.IO.Reporting
             Scenario scen = e.Progress.Scenario;
             
             // The finally block always closes the writers and template, so a failure in one year
-            // still releases Excel files and the temp template.
+            // still releases Excel files and the temp template; a report that fails to save still
+            // lets the template be closed and deleted.
             try {
                 _reporting = true;
                 _reportingProgress = "Initializing reports ...";
@@ -171,11 +172,14 @@ namespace Garvirel.Cafe.IO.Reporting
                     }
                 }
             } finally {
-                CloseReports(scen.Index);
-                CloseTemplate();
+                try {
+                    CloseReports(scen.Index);
+                } finally {
+                    CloseTemplate();
 
-                _reportingProgress = "Reporting for scenario " + scen.Index + " completed.";
-                _reporting = false;
+                    _reportingProgress = "Reporting for scenario " + scen.Index + " completed.";
+                    _reporting = false;
+                }
             }
         }
 

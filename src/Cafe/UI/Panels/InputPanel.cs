@@ -1326,15 +1326,18 @@ namespace Garvirel.Cafe.UI.Panels
 
         private void ChangeInputState(object sender, EventArgs e)
         {
-            OnParsingChanged(e);
+            // A null sender marks the call marshalled below, whose event the calling thread has
+            // already raised.
+            if (sender != null)
+                OnParsingChanged(e);
 
-            // The UI is only switched when the control is shown and has a handle. Calls from the
-            // save thread are marshalled to the UI thread.
+            // The UI is only switched when the control is shown and has a handle. Calls from
+            // another thread are marshalled to the UI thread.
             if (Visible && IsHandleCreated)
             {
                 if (InvokeRequired)
                 {
-                    Invoke(new EventHandler(ChangeInputState));
+                    Invoke(new EventHandler(ChangeInputState), null, e);
                 }
                 else
                 {
@@ -1467,7 +1470,8 @@ namespace Garvirel.Cafe.UI.Panels
                 string title;
 
                 // The workbook is opened only to read its title. A file that cannot be opened, or
-                // that fails with the current password, is skipped without a message.
+                // that fails with the current password, is skipped without a message, and its
+                // checking message is removed.
                 try
                 {
                     Input input = new Input(files[i], password);
@@ -1476,6 +1480,7 @@ namespace Garvirel.Cafe.UI.Panels
                 }
                 catch
                 {
+                    _messages.RemoveMessage(files[i]);
                     continue;
                 }
 

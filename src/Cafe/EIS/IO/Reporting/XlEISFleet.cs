@@ -40,8 +40,8 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
         }
 
         /// <summary>
-        /// Exceptions are written to the console and the workbook is closed without saving, so the
-        /// caller never sees the failure.
+        /// Exceptions are written to the console and the workbook is closed without saving; the
+        /// exception then reaches the caller, which ends the run.
         /// </summary>
         public void ParseData(Scenario scen, EISAnalysisData eisData, bool isCar)
         {
@@ -54,6 +54,7 @@ namespace Garvirel.Cafe.EIS.IO.Reporting
                 Console.WriteLine(e.ToString());
                 if (WSOpen) CloseBuffer();
                 Close(false);
+                throw;
             }
         }
         #endregion
