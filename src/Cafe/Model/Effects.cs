@@ -87,10 +87,10 @@ namespace Garvirel.Cafe.Model {
 		/// <summary>Calculates the effects for the whle industry.</summary>
 		private void CalculateIndustryEffects() {
 
-			EffectsData iamED = _sData.EffectsData;
+			EffectsData indED = _sData.EffectsData;
 
 			// The data is reset so repeated runs on the same Industry do not accumulate.
-			iamED.Reset();
+			indED.Reset();
 
 			List<Manufacturer> mfrBaseList = _bData.Manufacturers;
 			List<Manufacturer> mfrStandardList = _sData.Manufacturers;
@@ -127,52 +127,52 @@ namespace Garvirel.Cafe.Model {
 				manED.UndiscountedOwnerAndSocietalCosts.CalcSubtotals();
 				manED.DiscountedOwnerAndSocietalCosts.CalcSubtotals();
 
-				iamED.VMT += manED.VMT;
-				iamED.BTU += manED.BTU;
-				iamED.Gallons += manED.Gallons;
-				iamED.KWh += manED.KWh;
-				iamED.Scf += manED.Scf;
+				indED.VMT += manED.VMT;
+				indED.BTU += manED.BTU;
+				indED.Gallons += manED.Gallons;
+				indED.KWh += manED.KWh;
+				indED.Scf += manED.Scf;
 
 				// 36 is the number of vehicle ages tracked; every annual array here is assumed to
 				// have that length.
 				for (int j = 0; j < 36; j++) {
-					iamED.AnnualVMT[j] += manED.AnnualVMT[j];
-					iamED.AnnualBTU[j] += manED.AnnualBTU[j];
-					iamED.AnnualGallons[j] += manED.AnnualGallons[j];
-					iamED.AnnualKWh[j] += manED.AnnualKWh[j];
-					iamED.AnnualScf[j] += manED.AnnualScf[j];
+					indED.AnnualVMT[j] += manED.AnnualVMT[j];
+					indED.AnnualBTU[j] += manED.AnnualBTU[j];
+					indED.AnnualGallons[j] += manED.AnnualGallons[j];
+					indED.AnnualKWh[j] += manED.AnnualKWh[j];
+					indED.AnnualScf[j] += manED.AnnualScf[j];
 				}
 
-				iamED.EmissionsCO2 += manED.EmissionsCO2;
-				iamED.EmissionsCO += manED.EmissionsCO;
-				iamED.EmissionsVOC += manED.EmissionsVOC;
-				iamED.EmissionsNOX += manED.EmissionsNOX;
-				iamED.EmissionsPM += manED.EmissionsPM;
-				iamED.EmissionsSOX += manED.EmissionsSOX;
+				indED.EmissionsCO2 += manED.EmissionsCO2;
+				indED.EmissionsCO += manED.EmissionsCO;
+				indED.EmissionsVOC += manED.EmissionsVOC;
+				indED.EmissionsNOX += manED.EmissionsNOX;
+				indED.EmissionsPM += manED.EmissionsPM;
+				indED.EmissionsSOX += manED.EmissionsSOX;
 
 				for (int j = 0; j < 36; j++) {
-					iamED.AnnualEmissionsCO2[j] += manED.AnnualEmissionsCO2[j];
-					iamED.AnnualEmissionsCO[j] += manED.AnnualEmissionsCO[j];
-					iamED.AnnualEmissionsVOC[j] += manED.AnnualEmissionsVOC[j];
-					iamED.AnnualEmissionsNOX[j] += manED.AnnualEmissionsNOX[j];
-					iamED.AnnualEmissionsPM[j] += manED.AnnualEmissionsPM[j];
-					iamED.AnnualEmissionsSOX[j] += manED.AnnualEmissionsSOX[j];
+					indED.AnnualEmissionsCO2[j] += manED.AnnualEmissionsCO2[j];
+					indED.AnnualEmissionsCO[j] += manED.AnnualEmissionsCO[j];
+					indED.AnnualEmissionsVOC[j] += manED.AnnualEmissionsVOC[j];
+					indED.AnnualEmissionsNOX[j] += manED.AnnualEmissionsNOX[j];
+					indED.AnnualEmissionsPM[j] += manED.AnnualEmissionsPM[j];
+					indED.AnnualEmissionsSOX[j] += manED.AnnualEmissionsSOX[j];
 				}
 
-				iamED.SftSales += manED.SftSales;
-				iamED.SftVMT += manED.SftVMT;
+				indED.SftSales += manED.SftSales;
+				indED.SftVMT += manED.SftVMT;
 				// This adds the manufacturer's sales-weighted weight sums before they are turned
 				// into averages below. That order keeps the industry average weighted correctly;
 				// moving the averaging above this line would sum averages instead.
-				iamED.SftCurbWeight += manED.SftCurbWeight;
-				iamED.SftFatalities += manED.SftFatalities;
+				indED.SftCurbWeight += manED.SftCurbWeight;
+				indED.SftFatalities += manED.SftFatalities;
 
 				for (int j = 0; j < 36; j++) {
-					iamED.AnnualSftFatalities[j] += manED.AnnualSftFatalities[j];
+					indED.AnnualSftFatalities[j] += manED.AnnualSftFatalities[j];
 				}
 
-				iamED.UndiscountedOwnerAndSocietalCosts.Add(manED.UndiscountedOwnerAndSocietalCosts);
-				iamED.DiscountedOwnerAndSocietalCosts.Add(manED.DiscountedOwnerAndSocietalCosts);
+				indED.UndiscountedOwnerAndSocietalCosts.Add(manED.UndiscountedOwnerAndSocietalCosts);
+				indED.DiscountedOwnerAndSocietalCosts.Add(manED.DiscountedOwnerAndSocietalCosts);
 
 
 				FuelValue mVMT = manED.VMT.TotalAll;
@@ -223,8 +223,8 @@ namespace Garvirel.Cafe.Model {
 
 			} // manufacturer for loop
 
-			FuelValue iVMT = iamED.VMT.TotalAll;
-			FuelValue iGallons = iamED.Gallons.TotalAll;
+			FuelValue iVMT = indED.VMT.TotalAll;
+			FuelValue iGallons = indED.Gallons.TotalAll;
 
 			for (int i = 0; i < FuelTypeCount; i++) {
 
@@ -233,16 +233,16 @@ namespace Garvirel.Cafe.Model {
 				if (iGallons[fuel] != 0) {
 
 					double testVsOnRoadAdj = 1 - _parameters.EconomicData.TestVsOnRoadGap[fuel];
-					iamED.AverageOnRoadFuelEconomy[fuel] = iVMT[fuel] / iGallons[fuel];
-					iamED.AverageRatedFuelEconomy[fuel] = iamED.AverageOnRoadFuelEconomy[fuel] / testVsOnRoadAdj;
+					indED.AverageOnRoadFuelEconomy[fuel] = iVMT[fuel] / iGallons[fuel];
+					indED.AverageRatedFuelEconomy[fuel] = indED.AverageOnRoadFuelEconomy[fuel] / testVsOnRoadAdj;
 
 					for (int j = 0; j <= 3; j++) {
 
 						RegulatoryClass rc = (RegulatoryClass)j;
 
-						if (iamED.Gallons[rc, fuel] != 0) {
-							iamED.OnRoadFuelEconomy[rc, fuel] = iamED.VMT[rc, fuel] / iamED.Gallons[rc, fuel];
-							iamED.RatedFuelEconomy[rc, fuel] = iamED.OnRoadFuelEconomy[rc, fuel] / testVsOnRoadAdj;
+						if (indED.Gallons[rc, fuel] != 0) {
+							indED.OnRoadFuelEconomy[rc, fuel] = indED.VMT[rc, fuel] / indED.Gallons[rc, fuel];
+							indED.RatedFuelEconomy[rc, fuel] = indED.OnRoadFuelEconomy[rc, fuel] / testVsOnRoadAdj;
 						}
 
 					} // RC for loop
@@ -255,14 +255,14 @@ namespace Garvirel.Cafe.Model {
 
 				RegulatoryClass rc = (RegulatoryClass)i;
 
-				SFTDouble mSales = iamED.SftSales[rc];
-				SFTDouble mWeight = iamED.SftCurbWeight[rc];
+				SFTDouble mSales = indED.SftSales[rc];
+				SFTDouble mWeight = indED.SftCurbWeight[rc];
 
 				// Here the raw sums gathered from every manufacturer become industry averages,
 				// with 0 for a class with no sales.
-				iamED.SftCurbWeight[rc, SafetyClass.PC] = mSales.PC == 0 ? 0 : mWeight.PC / mSales.PC;
-				iamED.SftCurbWeight[rc, SafetyClass.LT] = mSales.LT == 0 ? 0 : mWeight.LT / mSales.LT;
-				iamED.SftCurbWeight[rc, SafetyClass.CM] = mSales.CM == 0 ? 0 : mWeight.CM / mSales.CM;
+				indED.SftCurbWeight[rc, SafetyClass.PC] = mSales.PC == 0 ? 0 : mWeight.PC / mSales.PC;
+				indED.SftCurbWeight[rc, SafetyClass.LT] = mSales.LT == 0 ? 0 : mWeight.LT / mSales.LT;
+				indED.SftCurbWeight[rc, SafetyClass.CM] = mSales.CM == 0 ? 0 : mWeight.CM / mSales.CM;
 			}
 
 		} // CalculateIndustryEffects
@@ -306,24 +306,24 @@ namespace Garvirel.Cafe.Model {
 			// Mobile6Classes.
 			int mblClassIndex = (int)m6Class - 1;
 
-			double[] refuelTimeCPM;
+			double[] histTotalFuelCPM;
 			double[] baseTotalFuelCPM;
 			double[] stdTotalFuelCPM;
 			double[] baseTotalFuelCPMRate;
 			double[] stdTotalFuelCPMRate;
-			ComputeVehicleCPM(isCar, bFE, bFS, sFE, sFS, out refuelTimeCPM, out baseTotalFuelCPM, out stdTotalFuelCPM, out baseTotalFuelCPMRate, out stdTotalFuelCPMRate);
+			ComputeVehicleCPM(isCar, bFE, bFS, sFE, sFS, out histTotalFuelCPM, out baseTotalFuelCPM, out stdTotalFuelCPM, out baseTotalFuelCPMRate, out stdTotalFuelCPMRate);
 
 			CO2Estimates co2est = _settings.OperatingModes.CO2Estimates;
-			double[] indSCC;
-			double indTotalSCC;
-			eco.GetCO2Estimates( co2est, out indSCC, out indTotalSCC );
+			double[] scc;
+			double sccRate;
+			eco.GetCO2Estimates( co2est, out scc, out sccRate );
 
 			double veh_sales = sVeh.Description.Sales[_yrIndex];
 			double veh_bWt = sVeh.Description.BaseWeight;
 			double veh_Wtg = sVeh.Description.CurbWeight;
 			double veh_diffWt = veh_Wtg - veh_bWt;
 			// Safety effects are computed only when curb weight differs from base weight.
-			bool fuelSavingsExceedThreshold = veh_diffWt != 0;
+			bool curbWeightChanged = veh_diffWt != 0;
 
 			for( int i = 0;  i < 36;  i++ ) {
 
@@ -331,7 +331,7 @@ namespace Garvirel.Cafe.Model {
 				// 3%, age 2 gives about 0.943.
 				double discount = Math.Pow( 1 + eco.DiscountRate, -i );
 				double privateDiscount = Math.Pow( 1 + eco.PrivateDiscountRate, -i );
-				double dIndSCC = Math.Pow( 1 + indTotalSCC, -i );
+				double sccDiscount = Math.Pow( 1 + sccRate, -i );
 				double fateDiscount = Math.Pow( 1 + safety.FatalityDiscRate, -i );
 				double gvmt = isCar ? eco.GetCarVMTGrowthFactor( _yrYear, i ) : eco.GetTrkVMTGrowthFactor( _yrYear, i );
 				
@@ -414,9 +414,9 @@ namespace Garvirel.Cafe.Model {
 				} // fuel for loop
 
 				double annualFatalities = 0;
-				double lightFuelSavings = aVMT.Total;
+				double sftVMT = aVMT.Total;
 
-				if( fuelSavingsExceedThreshold ) {
+				if( curbWeightChanged ) {
 
 					SafetyParameters sval;
 
@@ -445,11 +445,11 @@ namespace Garvirel.Cafe.Model {
 						// VMT is in thousands of miles, so the divisions put the weight effects on
 						// a per-billion-mile and per-100-unit-weight scale before they are
 						// applied.
-						annualFatalities = lightFuelSavings / 1000000.0 / 100.0 * (diffWtUp * sval.LargeEffect * sval.LargeBase * sval.LargeFMVSS + diffWtDn * sval.SmallEffect * sval.SmallBase * sval.SmallFMVSS);
+						annualFatalities = sftVMT / 1000000.0 / 100.0 * (diffWtUp * sval.LargeEffect * sval.LargeBase * sval.LargeFMVSS + diffWtDn * sval.SmallEffect * sval.SmallBase * sval.SmallFMVSS);
 
 					}
 
-				} // fuelSavingsExceedThreshold
+				} // curbWeightChanged
 
 				double preTaxFuelCost = 0;
 				double fuelTaxCost = 0;
@@ -462,8 +462,8 @@ namespace Garvirel.Cafe.Model {
 					}
 				} // fuel for loop
 
-				double undriscountedPreTaxFuelCost = preTaxFuelCost * discount;
-				double undriscountedFuelTaxCost = fuelTaxCost * discount;
+				double socialPreTaxFuelCost = preTaxFuelCost * discount;
+				double socialFuelTaxCost = fuelTaxCost * discount;
 				double discountedPreTaxFuelCost = preTaxFuelCost * privateDiscount;
 				double discountedFuelTaxCost = fuelTaxCost * privateDiscount;
 
@@ -487,8 +487,8 @@ namespace Garvirel.Cafe.Model {
 					}
 				}
 
-				double undiscountefDriveConsumerSavingsSurplus = driveSavingsSurplus * discount;
-				double undiscountedRefuelConsumerSavingsSurplus = refuelSavingsSurplus * discount;
+				double socialDriveConsumerSavingsSurplus = driveSavingsSurplus * discount;
+				double socialRefuelConsumerSavingsSurplus = refuelSavingsSurplus * discount;
 				double discountedDriveConsumerSavingsSurplus = driveSavingsSurplus * privateDiscount;
 				double discountedRefuelConsumerSavingsSurplus = refuelSavingsSurplus * privateDiscount;
 
@@ -506,23 +506,23 @@ namespace Garvirel.Cafe.Model {
 				double vmtAccidentCosts = aVMT.Total * (isCar ? eco.CarAccidentCosts : eco.TrkAccidentCosts);
 				double vmtNoiseCosts = aVMT.Total * (isCar ? eco.CarNoiseCosts : eco.TrkNoiseCosts);
 
-				double fatalitCosts = annualFatalities * safety.FatalityCosts / 1000;
+				double fatalityCosts = annualFatalities * safety.FatalityCosts / 1000;
 				double consumerEconCosts = econCosts * discount;
 				double consumerCongestionCosts = vmtCongestionCosts * discount;
 				double consumerAccidentCosts = vmtAccidentCosts * discount;
 				double consumerNoiseCosts = vmtNoiseCosts * discount;
-				double consumerFatalityCosts = fatalitCosts * fateDiscount;
+				double consumerFatalityCosts = fatalityCosts * fateDiscount;
 
 				// The SCC series is indexed by calendar offset, so it must have at least _yrIndex
 				// + 36 entries.
-				double energySecurityCost = aGco2.Total * indSCC[_yrIndex + i] * 1000.0; // SCC in metric tons; these are in short tons => 1,000 kg per short ton; need thousands
+				double annualCO2 = aGco2.Total * scc[_yrIndex + i] * 1000.0; // SCC in metric tons; these are in short tons => 1,000 kg per short ton; need thousands
 				double annualCO = aGco.Total * eco.CODamageCosts / 1000.0; // CO damages
 				double annualVOC = aGvoc.Total * eco.VOCDamageCosts / 1000.0; // VOC Damages
 				double annualNOX = aGnox.Total * eco.NOXDamageCosts / 1000.0; // NOx Damages
 				double annualPM = aGpm.Total * eco.PMDamageCosts / 1000.0; // PM Damages
 				double annualSOX = aGsox.Total * eco.SOXDamageCosts / 1000.0; // SO2 Damages
 
-				double consumerEnergySC = energySecurityCost * dIndSCC;
+				double consumerAnnualCO2 = annualCO2 * sccDiscount;
 				double consumerAnnualCO = annualCO * discount;
 				double consumerAnnualVOC = annualVOC * discount;
 				double consumerAnnualNOX = annualNOX * discount;
@@ -558,7 +558,7 @@ namespace Garvirel.Cafe.Model {
 				med.AnnualEmissionsSOX[i] += aGsox.Total;
 
 
-				med.SftVMT[regClass, safetyClass] += lightFuelSavings;
+				med.SftVMT[regClass, safetyClass] += sftVMT;
 				med.SftFatalities[regClass, safetyClass] += annualFatalities;
 
 				med.AnnualSftFatalities[i] += annualFatalities;
@@ -577,8 +577,8 @@ namespace Garvirel.Cafe.Model {
 				med.UndiscountedOwnerAndSocietalCosts.CongestionCosts[regClass] += vmtCongestionCosts;
 				med.UndiscountedOwnerAndSocietalCosts.AccidentCosts[regClass] += vmtAccidentCosts;
 				med.UndiscountedOwnerAndSocietalCosts.NoiseCosts[regClass] += vmtNoiseCosts;
-				med.UndiscountedOwnerAndSocietalCosts.FatalityCosts[regClass] += fatalitCosts;
-				med.UndiscountedOwnerAndSocietalCosts.EmissionsCostsCO2[regClass] += energySecurityCost;
+				med.UndiscountedOwnerAndSocietalCosts.FatalityCosts[regClass] += fatalityCosts;
+				med.UndiscountedOwnerAndSocietalCosts.EmissionsCostsCO2[regClass] += annualCO2;
 				med.UndiscountedOwnerAndSocietalCosts.EmissionsCostsCO[regClass] += annualCO;
 				med.UndiscountedOwnerAndSocietalCosts.EmissionsCostsVOC[regClass] += annualVOC;
 				med.UndiscountedOwnerAndSocietalCosts.EmissionsCostsNOX[regClass] += annualNOX;
@@ -593,8 +593,8 @@ namespace Garvirel.Cafe.Model {
 				med.UndiscountedOwnerAndSocietalCosts.AnnualCongestionCosts[i][regClass] += vmtCongestionCosts;
 				med.UndiscountedOwnerAndSocietalCosts.AnnualAccidentCosts[i][regClass] += vmtAccidentCosts;
 				med.UndiscountedOwnerAndSocietalCosts.AnnualNoiseCosts[i][regClass] += vmtNoiseCosts;
-				med.UndiscountedOwnerAndSocietalCosts.AnnualFatalityCosts[i][regClass] += fatalitCosts;
-				med.UndiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsCO2[i][regClass] += energySecurityCost;
+				med.UndiscountedOwnerAndSocietalCosts.AnnualFatalityCosts[i][regClass] += fatalityCosts;
+				med.UndiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsCO2[i][regClass] += annualCO2;
 				med.UndiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsCO[i][regClass] += annualCO;
 				med.UndiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsVOC[i][regClass] += annualVOC;
 				med.UndiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsNOX[i][regClass] += annualNOX;
@@ -606,32 +606,32 @@ namespace Garvirel.Cafe.Model {
 				med.DiscountedOwnerAndSocietalCosts.ConsumerDriveSurplus[regClass] += discountedDriveConsumerSavingsSurplus;
 				med.DiscountedOwnerAndSocietalCosts.ConsumerRefuelSurplus[regClass] += discountedRefuelConsumerSavingsSurplus;
 
-				med.DiscountedOwnerAndSocietalCosts.PreTaxFuelCost[regClass] += undriscountedPreTaxFuelCost;
-				med.DiscountedOwnerAndSocietalCosts.FuelTaxCost[regClass] += undriscountedFuelTaxCost;
-				med.DiscountedOwnerAndSocietalCosts.DriveSurplus[regClass] += undiscountefDriveConsumerSavingsSurplus;
-				med.DiscountedOwnerAndSocietalCosts.RefuelSurplus[regClass] += undiscountedRefuelConsumerSavingsSurplus;
+				med.DiscountedOwnerAndSocietalCosts.PreTaxFuelCost[regClass] += socialPreTaxFuelCost;
+				med.DiscountedOwnerAndSocietalCosts.FuelTaxCost[regClass] += socialFuelTaxCost;
+				med.DiscountedOwnerAndSocietalCosts.DriveSurplus[regClass] += socialDriveConsumerSavingsSurplus;
+				med.DiscountedOwnerAndSocietalCosts.RefuelSurplus[regClass] += socialRefuelConsumerSavingsSurplus;
 				med.DiscountedOwnerAndSocietalCosts.EconomicCosts[regClass] += consumerEconCosts;
 				med.DiscountedOwnerAndSocietalCosts.CongestionCosts[regClass] += consumerCongestionCosts;
 				med.DiscountedOwnerAndSocietalCosts.AccidentCosts[regClass] += consumerAccidentCosts;
 				med.DiscountedOwnerAndSocietalCosts.NoiseCosts[regClass] += consumerNoiseCosts;
 				med.DiscountedOwnerAndSocietalCosts.FatalityCosts[regClass] += consumerFatalityCosts;
-				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsCO2[regClass] += consumerEnergySC;
+				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsCO2[regClass] += consumerAnnualCO2;
 				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsCO[regClass] += consumerAnnualCO;
 				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsVOC[regClass] += consumerAnnualVOC;
 				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsNOX[regClass] += consumerAnnualNOX;
 				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsPM[regClass] += consumerAnnualPM;
 				med.DiscountedOwnerAndSocietalCosts.EmissionsCostsSOX[regClass] += consumerAnnualSOX;
 
-				med.DiscountedOwnerAndSocietalCosts.AnnualPreTaxFuelCost[i][regClass] += undriscountedPreTaxFuelCost;
-				med.DiscountedOwnerAndSocietalCosts.AnnualFuelTaxCost[i][regClass] += undriscountedFuelTaxCost;
-				med.DiscountedOwnerAndSocietalCosts.AnnualDriveSurplus[i][regClass] += undiscountefDriveConsumerSavingsSurplus;
-				med.DiscountedOwnerAndSocietalCosts.AnnualRefuelSurplus[i][regClass] += undiscountedRefuelConsumerSavingsSurplus;
+				med.DiscountedOwnerAndSocietalCosts.AnnualPreTaxFuelCost[i][regClass] += socialPreTaxFuelCost;
+				med.DiscountedOwnerAndSocietalCosts.AnnualFuelTaxCost[i][regClass] += socialFuelTaxCost;
+				med.DiscountedOwnerAndSocietalCosts.AnnualDriveSurplus[i][regClass] += socialDriveConsumerSavingsSurplus;
+				med.DiscountedOwnerAndSocietalCosts.AnnualRefuelSurplus[i][regClass] += socialRefuelConsumerSavingsSurplus;
 				med.DiscountedOwnerAndSocietalCosts.AnnualEconomicCosts[i][regClass] += consumerEconCosts;
 				med.DiscountedOwnerAndSocietalCosts.AnnualCongestionCosts[i][regClass] += consumerCongestionCosts;
 				med.DiscountedOwnerAndSocietalCosts.AnnualAccidentCosts[i][regClass] += consumerAccidentCosts;
 				med.DiscountedOwnerAndSocietalCosts.AnnualNoiseCosts[i][regClass] += consumerNoiseCosts;
 				med.DiscountedOwnerAndSocietalCosts.AnnualFatalityCosts[i][regClass] += consumerFatalityCosts;
-				med.DiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsCO2[i][regClass] += consumerEnergySC;
+				med.DiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsCO2[i][regClass] += consumerAnnualCO2;
 				med.DiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsCO[i][regClass] += consumerAnnualCO;
 				med.DiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsVOC[i][regClass] += consumerAnnualVOC;
 				med.DiscountedOwnerAndSocietalCosts.AnnualEmissionsCostsNOX[i][regClass] += consumerAnnualNOX;
@@ -768,14 +768,14 @@ namespace Garvirel.Cafe.Model {
 				return null;
 			}
 
-			int decades = base_em.Length;
-			double[] t = new double[decades];
+			int ages = base_em.Length;
+			double[] t = new double[ages];
 
 			if( rfg_em == null ) {
-				Array.Copy( base_em, t, decades );
+				Array.Copy( base_em, t, ages );
 			} else {
 				double cgr = _parameters.FuelProperties.ConventionalGasolineShare;
-				for( int i = 0;  i < decades;  i++ ) {
+				for( int i = 0;  i < ages;  i++ ) {
 					// Gasoline factors are a blend of conventional and reformulated gasoline,
 					// weighted by the conventional share. Example: a share of 0.7 gives 0.7 × base
 					// + 0.3 × rfg.
@@ -909,11 +909,11 @@ namespace Garvirel.Cafe.Model {
 		/// <param name="fi">The fuel type index.</param>
 		/// <param name="vmt">The number of vehicle miles traveled.</param>
 		/// <param name="te">Tailpipe emissions.</param>
-		/// <param name="cy">The current calender year.</param>
+		/// <param name="age">The vehicle age.</param>
 		/// <param name="isSOX">is SOX?</param>
 		/// <param name="isCO2">is CO2?</param>
 		/// <returns>The emissions.</returns>
-		private double CalculateEmissions( double energyUse, double btu, double ue, int fi, double vmt, double[] te, int cy, bool isSOX, bool isCO2 ) {
+		private double CalculateEmissions( double energyUse, double btu, double ue, int fi, double vmt, double[] te, int age, bool isSOX, bool isCO2 ) {
 			if( isCO2 ) {
 				// Carbon mass is turned into CO2 mass by the molecular-weight ratio 44/12.
 				// Upstream factors are per million BTU, so btu is divided by 1e6 first. The whole
@@ -927,7 +927,7 @@ namespace Garvirel.Cafe.Model {
 				// Tailpipe factors are looked up by vehicle age and clamped to the last entry, so
 				// ages past the table reuse its final value. A null table, as for electricity and
 				// hydrogen, leaves only the upstream part.
-				return (ue * btu / 1e6 + (te == null ? 0 : te[Math.Min( cy, te.Length - 1 )]) * vmt) * 0.00110231131;
+				return (ue * btu / 1e6 + (te == null ? 0 : te[Math.Min( age, te.Length - 1 )]) * vmt) * 0.00110231131;
 			}
 		}
 

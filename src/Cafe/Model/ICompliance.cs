@@ -81,7 +81,7 @@ namespace Garvirel.Cafe.Model
    /// The standard inputs a compliance model uses.
    /// </summary>
    [Flags]
-   public enum RequiredModelInputs { None = 0, MarketData = 1, Technologies = 2, Parameters = 4, TailpipeEmissions = 8, Scenarios = 16, All = 31 }
+   public enum RequiredModelInputs { None = 0, MarketData = 1, Technologies = 2, Parameters = 4, TailpipeEmissions = 8, Scenarios = 16, All = MarketData | Technologies | Parameters | TailpipeEmissions | Scenarios }
 
    /// <summary>The buttons a prompt offers.</summary>
    public enum PromptOption { Ok, OkCancel, YesNo, YesNoCancel }

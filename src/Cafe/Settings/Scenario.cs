@@ -116,13 +116,13 @@ namespace Garvirel.Cafe.Settings
         public string ToString(int descrLength)
         {
             int n = _description.Length;
-            // full is true when the text gets truncated. For example, a length of 10 on a
+            // truncated is true when the text gets cut. For example, a length of 10 on a
             // 20-character description keeps 7 characters plus " ...".
-            bool full = descrLength < n;
-            descrLength = full ? descrLength - 3 : n;
+            bool truncated = descrLength < n;
+            descrLength = truncated ? descrLength - 3 : n;
 
             string result = Interaction.GetTitleCase(_description.Substring(0, descrLength));
-            if (full)
+            if (truncated)
                 result = result + " ...";
 
             return _index + ". " + result;

@@ -70,8 +70,8 @@ namespace Garvirel.Cafe.EspressoUI.CustomCharts
 
                 // Both ring widths follow the scale. At Scale 1.5 the outer ring is 4 px and the
                 // value arc sits 5 px in from the outside edge.
-                int routwrad = (int)(Scale / 1.5f * 4);
-                int rinwrad = (int)(Scale / 1.5f + routwrad);
+                int outerRingWidth = (int)(Scale / 1.5f * 4);
+                int valueArcInset = (int)(Scale / 1.5f + outerRingWidth);
 
                 // Calculate arc variables
                 Midpoint = new Point(x + w / 2, y + h / 2);
@@ -81,14 +81,14 @@ namespace Garvirel.Cafe.EspressoUI.CustomCharts
                 // The end angle 90 - Angle is 45 degrees, which is StartAngle + SweepAngle (405)
                 // taken modulo 360. The end point is where the open gap at the bottom closes.
                 OuterArc = CalculateBounds (x, y, w, h, StartAngle, 90 - Angle);
-                InnerArc = CalculateBounds (x + routwrad, y + routwrad, w - 2 * routwrad, h - 2 * routwrad, StartAngle, 90 - Angle);
+                InnerArc = CalculateBounds (x + outerRingWidth, y + outerRingWidth, w - 2 * outerRingWidth, h - 2 * outerRingWidth, StartAngle, 90 - Angle);
                 // Value is clamped to the range 0 to 1, so the filled sweep runs from 0 to 270
                 // degrees. For example, a value of 0.5 gives 135 degrees.
                 ValueSweepAngle = (float)(SweepAngle * Parent.Value);
-                ValueArc = CalculateBounds (x + rinwrad, y + rinwrad, w - 2 * rinwrad, h - 2 * rinwrad, StartAngle, StartAngle + ValueSweepAngle);
+                ValueArc = CalculateBounds (x + valueArcInset, y + valueArcInset, w - 2 * valueArcInset, h - 2 * valueArcInset, StartAngle, StartAngle + ValueSweepAngle);
 
                 // Calculate arrow variables
-                HandRadius = (w - routwrad) / 2;
+                HandRadius = (w - outerRingWidth) / 2;
                 HandLocation = GetPointOnCircle (Midpoint, HandRadius, StartAngle + ValueSweepAngle);
 
                 // Below this size the inner arc is too small to draw, and painting is skipped.

@@ -347,11 +347,11 @@ namespace Garvirel.Cafe.IO.InputParsers
          // already placed.
          for (int i = 0; i < cols; i++)
          {
-            string s0 = this.GetString(1, i);
-            string s1 = this.GetString(0, i);
+            string s0 = this.GetString(0, i);
+            string s1 = this.GetString(1, i);
             for (int i2 = 0; i2 < properNames.Length; i2++)
             {
-               if (indexes[i2] == -1 && (Interaction.StringCompare(s1, properNames[i2], true) || Interaction.StringCompare(s0, properNames[i2], true)))
+               if (indexes[i2] == -1 && (Interaction.StringCompare(s0, properNames[i2], true) || Interaction.StringCompare(s1, properNames[i2], true)))
                {
                   indexes[i2] = i;
                   break;
@@ -1163,18 +1163,18 @@ namespace Garvirel.Cafe.IO.InputParsers
          }
          usedTechnologies = new int[usedCnt];
          availableTechnologies = new int[availCnt];
-         int ii = 0, ujj = 0, avjj = 0;
+         int ii = 0, usedIndex = 0, availIndex = 0;
          for (; ii < techCount; ii++)
          {
             if (techApp[ii] == 1)
             {
                // Example: with firstTechIndex 38, a "USED" marker in the third technology column
                // records technology 40.
-               usedTechnologies[ujj++] = firstTechIndex + ii;
+               usedTechnologies[usedIndex++] = firstTechIndex + ii;
             }
             else if (techApp[ii] == 0)
             {
-               availableTechnologies[avjj++] = firstTechIndex + ii;
+               availableTechnologies[availIndex++] = firstTechIndex + ii;
             }
          }
       }

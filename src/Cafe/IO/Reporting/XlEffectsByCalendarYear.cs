@@ -42,7 +42,7 @@ namespace Garvirel.Cafe.IO.Reporting
             _minYear = minYear;
             _maxYear = maxYear;
             _minCY = minYear;
-            // _maxCY is set here but is not read anywhere in the code shown.
+            // _maxCY is set here but is not read anywhere.
             _maxCY = minYear + XlEffectsByCalendarYear.NumCYRows;
             _isMfr = isMfr;
             _mfrName = mfrName;
@@ -172,9 +172,9 @@ namespace Garvirel.Cafe.IO.Reporting
             return GetPreferredReportTitle(_effParam);
         }
 
-        internal static string GetPreferredReportTitle(EffectsParameter oscParam)
+        internal static string GetPreferredReportTitle(EffectsParameter effParam)
         {
-            if (oscParam == EffectsParameter.AnnualVMT)
+            if (effParam == EffectsParameter.AnnualVMT)
                 return "VMT";
             return null;
         }
