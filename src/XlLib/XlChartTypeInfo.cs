@@ -15,11 +15,10 @@ namespace Garvirel.XlLib
         /// Takes pairs of inclusive bounds (low, high). An odd trailing value is ignored because
         /// the loop stops at Length - 1.
         /// </summary>
-        private static bool Compare(XlChartType type, params int[] types)
+        private static bool Compare(XlChartType type, params XlChartType[] types)
         {
-            int t = (int)type;
             for (int i = 0, n = types.Length - 1; i < n; i += 2)
-                if (t >= types[i] && t <= types[i + 1])
+                if (type >= types[i] && type <= types[i + 1])
                     return true;
             return false;
         }
@@ -36,9 +35,9 @@ namespace Garvirel.XlLib
             // True for every value outside the listed ranges, including values not defined in the
             // enumeration at all.
             return !Compare(type,
-                        15, 15,
-                        81, 91,
-                        -4151, -4151);
+                        XlChartType.Bubble, XlChartType.Bubble,
+                        XlChartType.RadarMarkers, XlChartType.StockVOHLC,
+                        XlChartType.Radar, XlChartType.Radar);
         }
 
         /// <summary>
@@ -50,18 +49,18 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool Is3D(XlChartType type)
         {
-            // The negative values and the 54 to 112 ranges come from the enumeration's own
-            // numbering, so the ranges must track it exactly.
+            // Each range runs over the enumeration's own numbering, from its first value to its
+            // last.
             return Compare(type,
-                        -4102, -4100,
-                        -4098, -4098,
-                        54, 56,
-                        60, 62,
-                        70, 70,
-                        78, 79,
-                        83, 84,
-                        87, 87,
-                        92, 112);
+                        XlChartType.ThreeDPie, XlChartType.ThreeDColumn,
+                        XlChartType.ThreeDArea, XlChartType.ThreeDArea,
+                        XlChartType.ThreeDColumnClustered, XlChartType.ThreeDColumnStacked100,
+                        XlChartType.ThreeDBarClustered, XlChartType.ThreeDBarStacked100,
+                        XlChartType.ThreeDPieExploded, XlChartType.ThreeDPieExploded,
+                        XlChartType.ThreeDAreaStacked, XlChartType.ThreeDAreaStacked100,
+                        XlChartType.Surface, XlChartType.SurfaceWireframe,
+                        XlChartType.Bubble3DEffect, XlChartType.Bubble3DEffect,
+                        XlChartType.CylinderColClustered, XlChartType.PyramidCol);
         }
 
         /// <summary>
@@ -74,9 +73,9 @@ namespace Garvirel.XlLib
         public static bool IsArea(XlChartType type)
         {
             return Compare(type,
-                        -4098, -4098,
-                        1, 1,
-                        76, 79);
+                        XlChartType.ThreeDArea, XlChartType.ThreeDArea,
+                        XlChartType.Area, XlChartType.Area,
+                        XlChartType.AreaStacked, XlChartType.ThreeDAreaStacked100);
         }
 
         /// <summary>
@@ -88,7 +87,7 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsBar(XlChartType type)
         {
-            return Compare(type, 57, 62);
+            return Compare(type, XlChartType.BarClustered, XlChartType.ThreeDBarStacked100);
         }
 
         /// <summary>
@@ -100,10 +99,10 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsBubble(XlChartType type)
         {
-            // 15 also appears in IsSupported's exclusion list, so an unsupported type can still
+            // Bubble also appears in IsSupported's exclusion list, so an unsupported type can still
             // test true here.
-            return Compare(type, 15, 15,
-                87, 87);
+            return Compare(type, XlChartType.Bubble, XlChartType.Bubble,
+                XlChartType.Bubble3DEffect, XlChartType.Bubble3DEffect);
         }
 
         /// <summary>
@@ -116,8 +115,8 @@ namespace Garvirel.XlLib
         public static bool IsColumn(XlChartType type)
         {
             return Compare(type,
-                        51, 56,
-                        -4100, -4100);
+                        XlChartType.ColumnClustered, XlChartType.ThreeDColumnStacked100,
+                        XlChartType.ThreeDColumn, XlChartType.ThreeDColumn);
         }
 
         /// <summary>
@@ -129,7 +128,7 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsCone(XlChartType type)
         {
-            return Compare(type, 99, 105);
+            return Compare(type, XlChartType.ConeColClustered, XlChartType.ConeCol);
         }
 
         /// <summary>
@@ -141,7 +140,7 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsCylinder(XlChartType type)
         {
-            return Compare(type, 92, 98);
+            return Compare(type, XlChartType.CylinderColClustered, XlChartType.CylinderCol);
         }
 
         /// <summary>
@@ -154,8 +153,8 @@ namespace Garvirel.XlLib
         public static bool IsDoughnut(XlChartType type)
         {
             return Compare(type,
-                        80, 80,
-                        -4120, -4120);
+                        XlChartType.DoughnutExploded, XlChartType.DoughnutExploded,
+                        XlChartType.Doughnut, XlChartType.Doughnut);
         }
 
         /// <summary>
@@ -168,9 +167,9 @@ namespace Garvirel.XlLib
         public static bool IsLine(XlChartType type)
         {
             return Compare(type,
-                        4, 4,
-                        63, 67,
-                        -4101, -4101);
+                        XlChartType.Line, XlChartType.Line,
+                        XlChartType.LineStacked, XlChartType.LineMarkersStacked100,
+                        XlChartType.ThreeDLine, XlChartType.ThreeDLine);
         }
 
         /// <summary>
@@ -183,9 +182,9 @@ namespace Garvirel.XlLib
         public static bool IsPie(XlChartType type)
         {
             return Compare(type,
-                        5, 5,
-                        68, 71,
-                        -4102, -4102);
+                        XlChartType.Pie, XlChartType.Pie,
+                        XlChartType.PieOfPie, XlChartType.BarOfPie,
+                        XlChartType.ThreeDPie, XlChartType.ThreeDPie);
         }
 
         /// <summary>
@@ -197,7 +196,7 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsPyramid(XlChartType type)
         {
-            return Compare(type, 106, 112);
+            return Compare(type, XlChartType.PyramidColClustered, XlChartType.PyramidCol);
         }
 
         /// <summary>
@@ -209,11 +208,11 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsRadar(XlChartType type)
         {
-            // The 81 to 82 range and -4151 are also excluded by IsSupported, so a radar type
-            // reports as unsupported.
+            // RadarMarkers to RadarFilled and Radar are also excluded by IsSupported, so a radar
+            // type reports as unsupported.
             return Compare(type,
-                        81, 82,
-                        -4151, -4151);
+                        XlChartType.RadarMarkers, XlChartType.RadarFilled,
+                        XlChartType.Radar, XlChartType.Radar);
         }
 
         /// <summary>
@@ -225,8 +224,8 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsStock(XlChartType type)
         {
-            // The whole stock range 88 to 91 is excluded by IsSupported.
-            return Compare(type, 88, 91);
+            // The whole stock range is excluded by IsSupported.
+            return Compare(type, XlChartType.StockHLC, XlChartType.StockVOHLC);
         }
 
         /// <summary>
@@ -238,9 +237,9 @@ namespace Garvirel.XlLib
         /// otherwise.</returns>
         public static bool IsSurface(XlChartType type)
         {
-            // The surface range overlaps IsSupported's exclusion for 83 to 86, and IsSurface does
-            // not check support.
-            return Compare(type, 83, 86);
+            // The surface range lies within IsSupported's exclusion, and IsSurface does not check
+            // support.
+            return Compare(type, XlChartType.Surface, XlChartType.SurfaceTopViewWireframe);
         }
 
         /// <summary>
@@ -253,8 +252,8 @@ namespace Garvirel.XlLib
         public static bool IsXYScatter(XlChartType type)
         {
             return Compare(type,
-                        72, 75,
-                        -4169, -4169);
+                        XlChartType.XYScatterSmooth, XlChartType.XYScatterLinesNoMarkers,
+                        XlChartType.XYScatter, XlChartType.XYScatter);
         }
         #endregion
     }
