@@ -90,7 +90,7 @@ namespace Garvirel.Cafe.Data
                 int priceIndex = Math.Min(gasPrice.Length - 1, modelYear.Year - 1975 + age);
                 // Age 0 is not discounted. For example, at a 3% rate, age 2 is divided by 1.03^2 =
                 // 1.0609.
-                double discountedMiles = survival * milesDriven / Math.Pow(1d + discountRate, (double)age);
+                double discountedMiles = survival * milesDriven / Math.Pow(1d + discountRate, age);
 
                 // These per-year values are kept outside the loop, because the fractional year
                 // below reuses the values from the final whole year.

@@ -66,18 +66,18 @@ namespace Garvirel.Cafe.IO
     /// </summary>
     private void ParseTitle()
     {
-      String[] temp = _xlu.WorkbookTitle.Split(',');
-      if (temp != null)
+      String[] parts = _xlu.WorkbookTitle.Split(',');
+      if (parts != null)
       {
-        if (temp.Length >= 1)
+        if (parts.Length >= 1)
         {
-          _title = temp[0];
+          _title = parts[0];
         }
-        if (temp.Length >= 2)
+        if (parts.Length >= 2)
         {
           // Text after the second comma is ignored; a version that does not parse is left to
           // Interaction.GetDouble.
-          _version = (float)Interaction.GetDouble(temp[1]);
+          _version = (float)Interaction.GetDouble(parts[1]);
         }
       }
     }
