@@ -1,4 +1,5 @@
 using System;
+using Garvirel.Cafe.EIS.Data;
 
 namespace Garvirel.Cafe.EIS.Settings
 {
@@ -41,16 +42,20 @@ namespace Garvirel.Cafe.EIS.Settings
         [Serializable]
         internal class NoCAFEValues
         {
-            internal FuelValue[] CarFuelEconomy = new FuelValue[86], CarFuelShare = new FuelValue[86],
-                TrkFuelEconomy = new FuelValue[86], TrkFuelShare = new FuelValue[86];
+            internal FuelValue[] CarFuelEconomy = new FuelValue[EISAnalysisData.NumYears],
+                CarFuelShare = new FuelValue[EISAnalysisData.NumYears],
+                TrkFuelEconomy = new FuelValue[EISAnalysisData.NumYears],
+                TrkFuelShare = new FuelValue[EISAnalysisData.NumYears];
         }
 
         /// <summary>Yearly fuel-economy growth by model year, 1975-2060, in the baseline and in a scenario.</summary>
         [Serializable]
         internal class OvercomplianceValues
         {
-            internal FuelValue[] CarBaseGrowth = new FuelValue[86], TrkBaseGrowth = new FuelValue[86],
-                CarScenGrowth = new FuelValue[86], TrkScenGrowth = new FuelValue[86];
+            internal FuelValue[] CarBaseGrowth = new FuelValue[EISAnalysisData.NumYears],
+                TrkBaseGrowth = new FuelValue[EISAnalysisData.NumYears],
+                CarScenGrowth = new FuelValue[EISAnalysisData.NumYears],
+                TrkScenGrowth = new FuelValue[EISAnalysisData.NumYears];
         }
 
         internal FleetValues _fleet = new FleetValues();
