@@ -28,7 +28,7 @@ namespace Garvirel.Cafe.Model {
 		private int _yrYear;
 		private int _yrIndex;
 
-		private double[][] FuelShares;
+		private double[][] FuelSavingsShares;
 		private double[] EnergyDensity;
 		private double[] MassDensity;
 		private double[] CarbonContent;
@@ -498,7 +498,7 @@ namespace Garvirel.Cafe.Model {
 					if( sFS[fuel] != 0 ) {
 						// Only the shares of fuel savings that cut imports, plus refining savings
 						// met from imported crude, carry energy-security costs.
-						econCosts += aGallDCStd[fuel] * (FuelShares[j][0] + FuelShares[j][1] * FuelShares[j][3]) * (eco.MonopsonyCosts + eco.PriceShockCosts + eco.MilitarySecurityCosts);
+						econCosts += aGallDCStd[fuel] * (FuelSavingsShares[j][0] + FuelSavingsShares[j][1] * FuelSavingsShares[j][3]) * (eco.MonopsonyCosts + eco.PriceShockCosts + eco.MilitarySecurityCosts);
 					}
 				}
 
@@ -675,7 +675,7 @@ namespace Garvirel.Cafe.Model {
 
 			FuelPropertiesValues fpv = _parameters.FuelProperties;
 
-			FuelShares = new double[FuelTypeCount][];
+			FuelSavingsShares = new double[FuelTypeCount][];
 			EnergyDensity = new double[FuelTypeCount];
 			MassDensity = new double[FuelTypeCount];
 			CarbonContent = new double[FuelTypeCount];
@@ -683,7 +683,7 @@ namespace Garvirel.Cafe.Model {
 
 			for(int i = 0; i < FuelTypeCount; ++i) {
 				FuelType fuel = FuelTypes[i];
-				FuelShares[i] = new double[]{
+				FuelSavingsShares[i] = new double[]{
 					fpv.ShareOfFuelSavingsLeadingToLowerImports[fuel],
 					fpv.ShareOfFuelSavingsLeadingToReducedDomesticRefining[fuel],
 					fpv.ShareOfReducedDomesticRefiningFromDomesticCrude[fuel],
